@@ -1,0 +1,292 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Drawing;
+using System.Security.Permissions;
+
+namespace BasicControls
+{
+	/// <summary>
+	/// While ReadOnly, the check box is hidden. A BasicPanel with the same parent and bounds shows
+	/// its text and an image of the checked state.
+	/// </summary>
+	[Description("CheckBoxRO")]
+	public class CheckBoxRO : CheckBox
+	{
+		private BasicPanel pnlBasic;
+		private bool bReadOnly;
+		private bool bCancelMethod;
+
+		private System.ComponentModel.IContainer components;
+
+		public CheckBoxRO()
+		{
+			InitializeComponent();
+
+			pnlBasic = new BasicPanel();
+			SetTextBox();
+		}
+
+		public CheckBoxRO(System.ComponentModel.IContainer container)
+		{
+			InitializeComponent();
+
+			container.Add(this);
+
+			pnlBasic = new BasicPanel();
+			SetTextBox();
+		}
+
+		public bool ReadOnly
+		{
+			get { return bReadOnly; }
+			set
+			{
+				if (value != bReadOnly)
+				{
+					bReadOnly = value;
+					SetControl();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Shadows Control.Visible. When read-only, it acts on the panel so the check box stays
+		/// hidden. Calls through a Control reference reach the base property.
+		/// </summary>
+		public new bool Visible {
+			get
+			{
+				if (bReadOnly)
+					return pnlBasic.Visible;
+				else
+					return base.Visible;
+			}
+			set
+			{
+				if (bReadOnly)
+					pnlBasic.Visible = value;
+				else
+					base.Visible = value;
+			}
+		}
+
+		/// <summary>
+		/// Parent is null when this runs from the constructor. OnParentChanged attaches the panel
+		/// later.
+		/// </summary>
+		private void SetTextBox()
+		{
+			pnlBasic.Location = this.Location;
+			pnlBasic.Size = this.Size;
+			pnlBasic.Dock = this.Dock;
+			pnlBasic.Anchor = this.Anchor;
+			pnlBasic.Enabled = this.Enabled;
+			pnlBasic.RightToLeft = this.RightToLeft;
+			pnlBasic.FontPanel = this.Font;
+			pnlBasic.ForeColorPanel = this.ForeColor;
+			pnlBasic.BackColorPanel = this.BackColor;
+			pnlBasic.TabStop = this.TabStop;
+			pnlBasic.TabIndex = this.TabIndex;
+			pnlBasic.Parent = this.Parent;
+			pnlBasic.TextPanel = this.Text;
+
+			pnlBasic.Visible = bReadOnly;
+			// The extra 20 width applies only until the next OnResize, which copies the check box
+			// size unchanged.
+			pnlBasic.Size = new Size(pnlBasic.Size.Width + 20, pnlBasic.Size.Height);
+
+			ImageBoxChange();
+		}
+
+		private void SetControl()
+		{
+			// This flag makes every override skip base, so hiding or showing the check box fires
+			// no events to subscribers.
+			bCancelMethod = true;
+			SetTextBox();
+			base.Visible = !bReadOnly;
+			bCancelMethod = false;
+		}
+
+		private void ImageBoxChange()
+		{
+			if (this.Checked)
+				pnlBasic.SetImage("Checked");
+			else
+				pnlBasic.SetImage("UnChecked");
+		}
+
+		#region EVENTOS
+
+		protected override void OnLeave(EventArgs e)
+		{
+			if (bCancelMethod)
+				return;
+
+			base.OnLeave(e);
+
+			ImageBoxChange();
+		}
+
+		protected override void OnEnter(EventArgs e)
+		{
+			if (bCancelMethod)
+				return;
+
+			base.OnEnter(e);
+
+			ImageBoxChange();
+		}
+
+		protected override void OnCheckedChanged(EventArgs e)
+		{
+			if (bCancelMethod)
+				return;
+
+			base.OnCheckedChanged(e);
+
+			ImageBoxChange();
+		}
+
+		/// <summary>
+		/// Does not pass visibility to the panel. Only ReadOnly and Visible change it.
+		/// </summary>
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			if (bCancelMethod)
+				return;
+
+			base.OnVisibleChanged(e);
+		}
+
+		protected override void OnEnabledChanged(EventArgs e)
+		{
+			if (bCancelMethod)
+				return;
+
+			base.OnEnabledChanged(e);
+
+			pnlBasic.Enabled = this.Enabled;
+		}
+
+		protected override void OnTextChanged(EventArgs e)
+		{
+			if (bCancelMethod)
+				return;
+
+			base.OnTextChanged(e);
+
+			pnlBasic.TextPanel = this.Text;
+		}
+
+		protected override void OnParentChanged(EventArgs e)
+		{
+			if (bCancelMethod)
+				return;
+
+			base.OnParentChanged(e);
+
+			pnlBasic.Parent = this.Parent;
+		}
+
+		protected override void OnFontChanged(EventArgs e)
+		{
+			if (bCancelMethod)
+				return;
+
+			base.OnFontChanged(e);
+
+			pnlBasic.FontPanel = this.Font;
+		}
+
+		protected override void OnResize(EventArgs e)
+		{
+			if (bCancelMethod)
+				return;
+
+			base.OnResize(e);
+
+			pnlBasic.Size = this.Size;
+		}
+
+		protected override void OnDockChanged(EventArgs e)
+		{
+			if (bCancelMethod)
+				return;
+
+			base.OnDockChanged(e);
+
+			pnlBasic.Dock = this.Dock;
+		}
+
+		protected override void OnRightToLeftChanged(EventArgs e)
+		{
+			if (bCancelMethod)
+				return;
+
+			base.OnRightToLeftChanged(e);
+
+			pnlBasic.RightToLeft = this.RightToLeft;
+		}
+
+		protected override void OnLocationChanged(EventArgs e)
+		{
+			if (bCancelMethod)
+				return;
+
+			base.OnLocationChanged(e);
+
+			pnlBasic.Location = this.Location;
+		}
+
+		protected override void OnTabIndexChanged(EventArgs e)
+		{
+			if (bCancelMethod)
+				return;
+
+			base.OnTabIndexChanged(e);
+
+			pnlBasic.TabIndex = this.TabIndex;
+		}
+
+		protected override void OnBackColorChanged(EventArgs e)
+		{
+			if (bCancelMethod)
+				return;
+
+			base.OnBackColorChanged(e);
+
+			pnlBasic.BackColorPanel = this.BackColor;
+		}
+
+		protected override void OnForeColorChanged(EventArgs e)
+		{
+			if (bCancelMethod)
+				return;
+
+			base.OnForeColorChanged(e);
+
+			pnlBasic.ForeColorPanel = this.ForeColor;
+		}
+
+		#endregion
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && (components != null))
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		
+		private void InitializeComponent()
+		{
+			this.SuspendLayout();
+
+			this.ResumeLayout(false);
+		}
+	}
+}

@@ -1,0 +1,27 @@
+namespace BasicControls
+{
+    /// <summary>
+    /// Neither TextBoxMoney nor TextBoxNumeric refers to these values.
+    /// </summary>
+    public enum StringMatchingMethod
+    {
+        /// <summary>Matches by whole words contained in StringCollection (do not use wildcards).</summary>
+        ByWords,
+        /// <summary>Matches the specified string using no wildcards.</summary>
+        NoWildcards,
+        /// <summary>Matches the specified string converting wildcards in regex.</summary>
+        UseWildcards,
+        /// <summary>Regex matches the specified string.</summary>
+        UseRegexs
+    }
+
+    /// <summary>
+    /// No member of the text boxes in these files uses this enum.
+    /// </summary>
+    public enum LineNumberStyle
+    {
+        None,
+        OffsetColors,
+        Boxed
+    }
+}

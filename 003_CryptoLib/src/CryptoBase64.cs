@@ -1,0 +1,44 @@
+using System;
+using System.Text;
+
+namespace CryptoLib
+{
+    public static class CryptoBase64
+    {
+        public static string EncodeBase64(string data)
+        {
+            if (data == null) return null;
+            try
+            {
+                byte[] encData_byte = new byte[data.Length];
+                string encodedData = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(data));
+                return encodedData;
+            }
+            catch (Exception ex)
+            {
+                throw new Exception("Error in EncodeBase64; " + ex.Message);
+            }
+        }
+
+        public static string DecodeBase64(string data)
+        {
+            if (data == null) return null;
+            try
+            {
+                System.Text.UTF8Encoding encoder = new System.Text.UTF8Encoding();
+                System.Text.Decoder utf8Decode = encoder.GetDecoder();
+
+                byte[] todecode_byte = Convert.FromBase64String(data);
+                int charCount = utf8Decode.GetCharCount(todecode_byte, 0, todecode_byte.Length);
+                char[] decoded_char = new char[charCount];
+                utf8Decode.GetChars(todecode_byte, 0, todecode_byte.Length, decoded_char, 0);
+                string result = new String(decoded_char);
+                return result;
+            }
+            catch (Exception ex)
+            {
+                throw new Exception("Error in DecodeBase64; " + ex.Message);
+            }
+        }
+    }
+}

@@ -1,0 +1,95 @@
+using System;
+using System.Text.RegularExpressions;
+
+namespace BasicConversions;
+
+/// <summary>
+/// Handles durations written as hours:minutes.
+/// </summary>
+public static class TimeConversions
+{
+    public static string PrepareText(string sText)
+    {
+        if (string.IsNullOrEmpty(sText)) return string.Empty;
+
+        // Whitespace is removed first, so "1 2 : 30" matches as "12:30"; only the first match is
+        // kept.
+        Match match = Regex.Match(Regex.Replace(sText, @"\s+", ""), @"[0-9]+[:][0-9]+");
+
+        if (!match.Success) return string.Empty;
+
+        return match.Value;
+    }
+
+    /// <summary>
+    /// Minutes carry into hours: 1:45 plus 0:30 gives 75 minutes, so the result is 2:15.
+    /// </summary>
+    public static string Add(string sG1, string sG2)
+    {
+        string[] parts1 = sG1.Split(':');
+        string[] parts2 = sG2.Split(':');
+
+        decimal h1 = MoneyParsing.ConvertToDecimal(parts1[0]);
+        decimal h2 = MoneyParsing.ConvertToDecimal(parts2[0]);
+
+        decimal m1 = MoneyParsing.ConvertToDecimal(parts1[1]);
+        decimal m2 = MoneyParsing.ConvertToDecimal(parts2[1]);
+
+        string h = Convert.ToString((int)(h1 + h2 + ((m1 + m2) / 60)));
+        string m = Convert.ToString((int)((m1 + m2) % 60));
+
+        if (m.Length < 2) m = "0" + m;
+
+        return h + ":" + m;
+    }
+
+    public static bool IsZero(string sG)
+    {
+        string[] parts1 = sG.Split(':');
+        decimal h1 = MoneyParsing.ConvertToDecimal(parts1[0]);
+        decimal m1 = MoneyParsing.ConvertToDecimal(parts1[1]);
+
+        return (h1 == 0 && m1 == 0);
+    }
+
+    public static decimal ConvertToDecimal(string sG)
+    {
+        string[] parts1 = sG.Split(':');
+        decimal h1 = MoneyParsing.ConvertToDecimal(parts1[0]);
+        decimal m1 = MoneyParsing.ConvertToDecimal(parts1[1]);
+
+        // Minutes become a fraction of an hour: 1:30 gives 1 + 50 / 100 = 1,5.
+        return h1 + (m1 * 100 / 60) / 100;
+    }
+
+    /// <summary>
+    /// Reverse of ConvertToDecimal: 1,5 gives fraction "5", so 5 * 60 / 100 = 3 minutes and the
+    /// result "0001:30" once padded.
+    /// </summary>
+    public static string ConvertToString(decimal dG)
+    {
+        string sValue = dG.ToString();
+        string[] parts;
+
+        if (sValue.IndexOf(',') != -1)
+            parts = sValue.Split(',');
+        else
+            parts = new string[] { sValue, "0" };
+
+        // Only three fraction digits are kept; note that a one-digit fraction gives tenths scaled
+        // as hundredths.
+        if (parts[1].Length > 3) parts[1] = parts[1].Substring(0, 3);
+        string h = parts[0];
+        string m = Convert.ToString((int)(Convert.ToDecimal(parts[1]) * 60 / 100));
+
+        // Hours are zero-padded to four digits.
+        if (h.Length == 1) h = "000" + h;
+        else if (h.Length == 2) h = "00" + h;
+        else if (h.Length == 3) h = "0" + h;
+
+        if (m.Length == 0) m = "00";
+        else if (m.Length == 1) m += "0";
+
+        return h + ":" + m;
+    }
+}
