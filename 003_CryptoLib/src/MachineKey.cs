@@ -69,48 +69,56 @@ namespace CryptoLib
         public static string GetHDDSerial()
         {
 
-            string q = STR_DRIVE_L;
-
-
-            foreach (char c in q)
+            // Without WMI (or with no access to it) the searchers throw; the serial is then empty
+            // and GetComputerGuid falls back to the MAC address.
+            try
             {
-                ManagementObjectSearcher querypartition
-                    = new ManagementObjectSearcher("select * from Win32_DiskDrive where InterfaceType <> 'USB'");
-                foreach (ManagementObject queryObj_partition in querypartition.Get())
+                string q = STR_DRIVE_L;
+
+
+                foreach (char c in q)
                 {
-                    ManagementObjectSearcher querydisk =
-                        new ManagementObjectSearcher(@"associators of {Win32_DiskDrive.DeviceID='" + queryObj_partition["DeviceID"] + @"'} where AssocClass = Win32_DiskDriveToDiskPartition");
-                    foreach (ManagementObject queryObj_disk in querydisk.Get())
+                    ManagementObjectSearcher querypartition
+                        = new ManagementObjectSearcher("select * from Win32_DiskDrive where InterfaceType <> 'USB'");
+                    foreach (ManagementObject queryObj_partition in querypartition.Get())
                     {
-                        if (queryObj_disk != null)
+                        ManagementObjectSearcher querydisk =
+                            new ManagementObjectSearcher(@"associators of {Win32_DiskDrive.DeviceID='" + queryObj_partition["DeviceID"] + @"'} where AssocClass = Win32_DiskDriveToDiskPartition");
+                        foreach (ManagementObject queryObj_disk in querydisk.Get())
                         {
-                            ManagementObjectSearcher query =
-                                new ManagementObjectSearcher(@"associators of {Win32_DiskPartition.DeviceID='" + queryObj_disk["DeviceID"] + @"'} where AssocClass = Win32_LogicalDiskToPartition");
-                            foreach (ManagementObject queryObj in query.Get())
+                            if (queryObj_disk != null)
                             {
-                                if (queryObj != null)
+                                ManagementObjectSearcher query =
+                                    new ManagementObjectSearcher(@"associators of {Win32_DiskPartition.DeviceID='" + queryObj_disk["DeviceID"] + @"'} where AssocClass = Win32_LogicalDiskToPartition");
+                                foreach (ManagementObject queryObj in query.Get())
                                 {
-                                    try
+                                    if (queryObj != null)
                                     {
-                                        if ((queryObj["Name"] != null && queryObj["Name"].ToString() == string.Concat(c.ToString(), @":")))
+                                        try
                                         {
-                                            if (queryObj_partition["SerialNumber"] != null)
-                                                return (queryObj_partition["SerialNumber"].ToString());
+                                            if ((queryObj["Name"] != null && queryObj["Name"].ToString() == string.Concat(c.ToString(), @":")))
+                                            {
+                                                if (queryObj_partition["SerialNumber"] != null)
+                                                    return (queryObj_partition["SerialNumber"].ToString());
+                                            }
                                         }
-                                    }
-                                    catch
-                                    {
+                                        catch
+                                        {
+                                        }
+
                                     }
 
                                 }
 
+
                             }
 
-
                         }
-
                     }
                 }
+            }
+            catch
+            {
             }
             return string.Empty;
 
@@ -145,7 +153,7 @@ namespace CryptoLib
                     if (versionValue != null)
                     {
                         Version Ver = new Version(versionValue as String);
-                        strVersionNo = Ver.Major.ToString() + ". " + Ver.Minor.ToString() + "." + Ver.Build.ToString() + "." + Ver.Revision.ToString();
+                        strVersionNo = Ver.Major.ToString() + "." + Ver.Minor.ToString() + "." + Ver.Build.ToString() + "." + Ver.Revision.ToString();
                     }
                 }
             }

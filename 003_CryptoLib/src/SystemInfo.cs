@@ -50,26 +50,33 @@ namespace CryptoLib
 
         private static string RunQuery(String TableName, String MethodName)
         {
-            ManagementObjectSearcher mos = new ManagementObjectSearcher("Select * from Win32_" + TableName);
-            foreach (ManagementObject mo in mos.Get())
+            // Without WMI the searcher throws; the property then counts as empty, as for a missing one.
+            try
             {
-                try
+                ManagementObjectSearcher mos = new ManagementObjectSearcher("Select * from Win32_" + TableName);
+                foreach (ManagementObject mo in mos.Get())
                 {
-                    string interfaceType = string.Empty;
                     try
                     {
-                        if (mo["InterfaceType"] != null)
-                            interfaceType = mo["InterfaceType"].ToString().ToUpper().Trim();
+                        string interfaceType = string.Empty;
+                        try
+                        {
+                            if (mo["InterfaceType"] != null)
+                                interfaceType = mo["InterfaceType"].ToString().ToUpper().Trim();
+                        }
+                        catch
+                        {
+                        }
+                        if (interfaceType != "USB")
+                            return mo[MethodName].ToString().Trim();
                     }
                     catch
                     {
                     }
-                    if (interfaceType != "USB")
-                        return mo[MethodName].ToString().Trim();
                 }
-                catch
-                {
-                }
+            }
+            catch
+            {
             }
 
             return string.Empty;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Microsoft.Data.Sql;
-using Microsoft.Data.SqlClient;
+using System.Data.Sql;
+using System.Data.SqlClient;
 using Microsoft.Win32;
 using System.Data;
 
@@ -11,7 +11,7 @@ namespace DBHelperInstall
     /// Clase Base donde se encuentra los procedimientos para el tratamiento de BBDD SQL
     /// Concepción de código para tratamiento de transacciones en framework .NET core
     /// </summary>
-    public class SqlClientHelperInstall
+    public partial class SqlClientHelperInstall
     {
 
         private const Int32 TimeOut = 1800;

@@ -110,12 +110,12 @@ public static class MoneyRounding
                 string sResult = "";
 
                 // A tail that overflows, such as 99 + 1 = 100 at two places, carries into the
-                // integer part: 1,995 becomes 2,00.
+                // integer part away from zero: 1,995 becomes 2,00 and -2,996 becomes -3,00.
                 if (int.Parse(sResultTail) < Math.Pow(10, iDecimalPlaces))
                     sResult = sHead + "," + sResultTail;
                 else
                 {
-                    sResult = MoneyFormatting.AddZeros(Convert.ToString(int.Parse(sHead) + 1));
+                    sResult = MoneyFormatting.AddZeros(Convert.ToString(sHead.StartsWith("-") ? int.Parse(sHead) - 1 : int.Parse(sHead) + 1));
                 }
 
                 return Convert.ToDecimal(sResult);
@@ -190,7 +190,7 @@ public static class MoneyRounding
         string sRes = Round(sValue, 0);
 
         if (sRes.IndexOf(ClsCulture.CDecimalsSeparator) != -1)
-            sRes = sRes.Substring(0, sRes.Length - (sRes.IndexOf(ClsCulture.CDecimalsSeparator) + 1));
+            sRes = sRes.Substring(0, sRes.IndexOf(ClsCulture.CDecimalsSeparator));
 
         return sRes;
     }

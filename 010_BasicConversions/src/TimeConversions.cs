@@ -63,8 +63,8 @@ public static class TimeConversions
     }
 
     /// <summary>
-    /// Reverse of ConvertToDecimal: 1,5 gives fraction "5", so 5 * 60 / 100 = 3 minutes and the
-    /// result "0001:30" once padded.
+    /// Reverse of ConvertToDecimal: 1,5 gives fraction "5", that is 5 / 10 of an hour, so 30 minutes
+    /// and the result "0001:30" once padded.
     /// </summary>
     public static string ConvertToString(decimal dG)
     {
@@ -76,11 +76,11 @@ public static class TimeConversions
         else
             parts = new string[] { sValue, "0" };
 
-        // Only three fraction digits are kept; note that a one-digit fraction gives tenths scaled
-        // as hundredths.
+        // Only three fraction digits are kept; they are scaled by their count, so "1" is a tenth
+        // (6 minutes) and "05" five hundredths (3 minutes).
         if (parts[1].Length > 3) parts[1] = parts[1].Substring(0, 3);
         string h = parts[0];
-        string m = Convert.ToString((int)(Convert.ToDecimal(parts[1]) * 60 / 100));
+        string m = Convert.ToString((int)(Convert.ToDecimal(parts[1]) * 60 / (decimal)Math.Pow(10, parts[1].Length)));
 
         // Hours are zero-padded to four digits.
         if (h.Length == 1) h = "000" + h;
@@ -88,7 +88,7 @@ public static class TimeConversions
         else if (h.Length == 3) h = "0" + h;
 
         if (m.Length == 0) m = "00";
-        else if (m.Length == 1) m += "0";
+        else if (m.Length == 1) m = "0" + m;
 
         return h + ":" + m;
     }
