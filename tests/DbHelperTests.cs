@@ -4,7 +4,6 @@ using Xunit;
 /// <summary>
 /// Both MySQL helpers against the MariaDB that .ci/services starts on 127.0.0.1 (login "installer").
 /// </summary>
-[Collection("MariaDB")]
 public class DbHelperTests
 {
     /// <summary>The two helpers have the same members but no common type.</summary>

@@ -90,7 +90,7 @@ namespace BasicControls
         }
         private void Timer_Tick(object sender, EventArgs e)
         {
-            if (dtLastKeyTime.Ticks > DateTime.Now.Ticks - I_INTERVAT) return;
+            if (dtLastKeyTime > DateTime.Now.AddMilliseconds(-I_INTERVAT)) return;
             if (searchEH != null)
             {
                 searchEH.Invoke(sender, e);
@@ -130,7 +130,7 @@ namespace BasicControls
         {
             get
             {
-                if (dtLastKeyTime.Ticks > DateTime.Now.Ticks - I_INTERVAT) return false;
+                if (dtLastKeyTime > DateTime.Now.AddMilliseconds(-I_INTERVAT)) return false;
                 if (sSearchText.Length >= I_LITTER)
                 {
                     if (bSearchEmpty)

@@ -126,7 +126,7 @@ namespace BasicControls
                 this.Text = string.Empty;
 
             bool bResult = false;
-            string SResult = BasicConversions.MoneyConversions.AddZeros(this.Text, iDecimalPlaces, out bResult);
+            string SResult = BasicConversions.MoneyConversions.AddZeros(this.Text, iDecimalPlaces, ref bResult);
 
             if (bResult)
                 this.Text = SResult;

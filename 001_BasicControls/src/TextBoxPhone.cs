@@ -138,13 +138,19 @@ namespace BasicControls {
         }
         private void AddSpaces() {
             int iSpaces = 0;
-            foreach (char c in this.Text)
-                if (c == ' ') iSpaces++;
+            int iSpacesBefore = 0;
+            for (int j = 0; j < this.Text.Length; j++)
+                if (this.Text[j] == ' ') {
+                    iSpaces++;
+                    if (j < this.SelectionStart) iSpacesBefore++;
+                }
 
-            // The selection is converted by subtracting every space in the text. One is then added
-            // back for each space inserted before the end.
-            this.iSelectionCurrentStart = this.SelectionStart - iSpaces;
+            // The caret is converted by subtracting the spaces before it, the selection length by
+            // subtracting every space. One is then added back to the caret for each space inserted
+            // before it, and to the length for each space inserted before the end.
+            this.iSelectionCurrentStart = this.SelectionStart - iSpacesBefore;
             this.iSelectionCurrentLength = this.SelectionLength - iSpaces;
+            int iDigitsBefore = this.iSelectionCurrentStart;
 
             string sText = this.Text.Replace(" ", "");
             string sAfterText = string.Empty;
@@ -153,7 +159,7 @@ namespace BasicControls {
                 sAfterText += sText[i].ToString();
                 if ((i + 1) % 3 == 0 && i < sText.Length - 1) {
                     sAfterText += " ";
-                    this.iSelectionCurrentStart++;
+                    if (i < iDigitsBefore) this.iSelectionCurrentStart++;
                     this.iSelectionCurrentLength++;
                 }
             }

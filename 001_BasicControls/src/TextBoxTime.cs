@@ -148,13 +148,13 @@ namespace BasicControls
 			else
 				sArray = new string[2] { sFullValue,"0" };
 
-			// At most three fraction digits are kept and scaled by 60 / 100: "2,75" gives 45, so
-			// the result is "0002:45".
+			// At most three fraction digits are kept and scaled by their count: "2,75" is 75
+			// hundredths of an hour, 45 minutes, so the result is "0002:45".
 			if (sArray[1].Length > 3)
 				sArray[1] = sArray[1].Substring(0, 3);
 
 			string sH = sArray[0];
-			string sHM = Convert.ToString((int)((Convert.ToDecimal(sArray[1]) * 60) / 100));
+			string sHM = Convert.ToString((int)((Convert.ToDecimal(sArray[1]) * 60) / (decimal)Math.Pow(10, sArray[1].Length)));
 
 			if (sH.Length == 1)
 				sH = "000" + sH;
@@ -163,12 +163,12 @@ namespace BasicControls
 			else if (sH.Length == 3)
 				sH = "0" + sH;
 
-			// A single minute digit gets its zero on the right, so "2,5" gives 3 and then
-			// "0002:30".
+			// A single minute digit gets its zero on the left, so "2,1" gives 6 and then
+			// "0002:06".
 			if (sHM.Length == 0)
 				sHM = "00";
 			else if (sHM.Length == 1)
-				sHM = sHM + "0";
+				sHM = "0" + sHM;
 
 
 			return (sH + ":" + sHM);
@@ -211,7 +211,7 @@ namespace BasicControls
 							sArray[1] = sArray[1].Substring(0, 3);
 
 						string sH = sArray[0];
-						string sHM = Convert.ToString((int)((Convert.ToDecimal(sArray[1]) * 60) / 100));
+						string sHM = Convert.ToString((int)((Convert.ToDecimal(sArray[1]) * 60) / (decimal)Math.Pow(10, sArray[1].Length)));
 
 						if (sH.Length == 1)
 							sH = "000" + sH;
@@ -223,7 +223,7 @@ namespace BasicControls
 						if (sHM.Length == 0)
 							sHM = "00";
 						else if (sHM.Length == 1)
-							sHM = sHM + "0";
+							sHM = "0" + sHM;
 
 						Text = sH + ":" + sHM;
 					}

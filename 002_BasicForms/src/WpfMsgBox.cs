@@ -22,65 +22,14 @@ public partial class WpfMsgBox : Window
         SetButtonCaptions(sJezyk);
     }
 
-    /// <summary>
-    /// Codes are compared exactly, so they are case-sensitive. Any other code, including null, gets
-    /// the English captions.
-    /// </summary>
     private void SetButtonCaptions(string sJezyk)
     {
-        if (sJezyk == "PL")
-        {
-            txtYes.Text = "Tak";
-            txtNo.Text = "Nie";
-            txtCancel.Text = "Anuluj";
-            txtOk.Text = "OK";
-            txtWyslij.Text = "Wyślij";
-        }
-        else if (sJezyk == "HI")
-        {
-            txtYes.Text = "Sí";
-            txtNo.Text = "No";
-            txtCancel.Text = "Cancelar";
-            txtOk.Text = "OK";
-            txtWyslij.Text = "Enviar";
-        }
-        else if (sJezyk == "FR")
-        {
-            txtYes.Text = "Oui";
-            txtNo.Text = "Non";
-            txtCancel.Text = "Annuler";
-            txtOk.Text = "OK";
-            txtWyslij.Text = "Envoyer";
-        }
-        else if (sJezyk == "NI")
-        {
-            txtYes.Text = "Ja";
-            txtNo.Text = "Nein";
-            txtCancel.Text = "Abbrechen";
-            txtOk.Text = "OK";
-            txtWyslij.Text = "Senden";
-        }
-        else
-        {
-            txtYes.Text = "Yes";
-            txtNo.Text = "No";
-            txtCancel.Text = "Cancel";
-            txtOk.Text = "OK";
-            txtWyslij.Text = "Send";
-        }
-    }
-
-    /// <summary>
-    /// This caption is used only for the plain OK layout, where the single button reads as Close
-    /// rather than OK.
-    /// </summary>
-    private static string GetCloseButtonText(string sJezyk)
-    {
-        if (sJezyk == "PL") return "Zamknij";
-        if (sJezyk == "HI") return "Cerrar";
-        if (sJezyk == "FR") return "Fermer";
-        if (sJezyk == "NI") return "Schließen";
-        return "Close";
+        string[] sNapisy = MsgBoxCaptions.YesNoCancelSend(sJezyk);
+        txtYes.Text = sNapisy[0];
+        txtNo.Text = sNapisy[1];
+        txtCancel.Text = sNapisy[2];
+        txtOk.Text = "OK";
+        txtWyslij.Text = sNapisy[3];
     }
 
     // --- Window drag from title bar ---
@@ -253,7 +202,7 @@ public partial class WpfMsgBox : Window
             // the chosen language.
             default: // OK
                 wnd.btnOk.Visibility = Visibility.Visible;
-                wnd.txtOk.Text = GetCloseButtonText(sJezyk);
+                wnd.txtOk.Text = MsgBoxCaptions.GetCloseButtonText(sJezyk);
                 break;
         }
 

@@ -1,0 +1,156 @@
+using System.Drawing;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using BasicControls;
+using BasicForms;
+using WaitForms;
+using Xunit;
+
+public class ControlTests
+{
+    public ControlTests()
+    {
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("pl-PL");
+    }
+
+    [Fact]
+    public void ReadOnlyControlsHideTheEditorAndShowTheValue()
+    {
+        using (var frm = new Form())
+        {
+            var cbx = new CheckBoxRO { Text = "Zgoda", Checked = true };
+            var cmb = new ComboBoxRO();
+            frm.Controls.Add(cbx);
+            frm.Controls.Add(cmb);
+            cmb.Items.Add("MariaDB");
+            cmb.SelectedIndex = 0;
+            frm.Show();
+
+            cbx.ReadOnly = true;
+            cmb.ReadOnly = true;
+            BasicPanel pnl = frm.Controls.OfType<BasicPanel>().Single();
+            TextBox txt = frm.Controls.OfType<TextBox>().Single();
+            Assert.False(((Control)cbx).Visible);
+            Assert.True(pnl.Visible);
+            Assert.Equal("Zgoda", pnl.TextPanel);
+            Assert.False(((Control)cmb).Visible);
+            Assert.True(txt.Visible && txt.ReadOnly);
+            Assert.Equal("MariaDB", txt.Text);
+
+            cbx.ReadOnly = false;
+            Assert.True(((Control)cbx).Visible);
+            Assert.False(pnl.Visible);
+        }
+    }
+
+    [Fact]
+    public void DigitBoxesKeepOnlyWhatTheirRuleAllows()
+    {
+        var num = new TextBoxNumeric();
+        Ui.Type(num, "0");
+        Ui.Type(num, "5");
+        Assert.Equal("0", num.Text);
+        num.Text = "";
+        Ui.Type(num, "1a2-3");
+        Assert.Equal(123, num.Ilosc);
+
+        var pct = new TextBoxPercent();
+        Ui.Type(pct, "150");
+        Assert.Equal("15", pct.Text);
+
+        var nip = new TextBoxNIP();
+        Ui.Type(nip, "123-456-78-901");
+        Assert.Equal("1234567890", nip.Text);
+
+        var regon = new TextBoxREGON();
+        Ui.Paste(regon, "REGON: 123 456 789");
+        Assert.Equal("123456789", regon.Text);
+    }
+
+    [Fact]
+    public void MoneyAndMeasureBoxesKeepTheirSeparators()
+    {
+        var money = new TextBoxMoney();
+        Ui.Type(money, "12345,678");
+        Assert.Equal("12.345,67", money.Text);
+        Assert.Equal(12345.67m, money.DKwota);
+
+        var measure = new TextBoxMeasure();
+        Ui.Paste(measure, "długość 1 234.5 m");
+        Assert.Equal("1234,50", measure.Text);
+    }
+
+    [Fact]
+    public void PhoneBoxGroupsDigitsAndKeepsTheCaret()
+    {
+        var tel = new TextBoxPhone();
+        Ui.Type(tel, "+48a123456789");
+        Assert.Equal("+48 123 456 789", tel.Text);
+
+        tel.Text = "123 456 789";
+        tel.SelectionStart = 1;
+        Ui.Type(tel, "0");
+        Assert.Equal("102 345 678 9", tel.Text);
+        Assert.Equal(2, tel.SelectionStart);
+    }
+
+    [Fact]
+    public void TimeBoxConvertsFractionsOfAnHour()
+    {
+        Assert.Equal("0002:06", TextBoxTime.ConvertToString(2.1m));
+        Assert.Equal("0002:45", TextBoxTime.ConvertToString(2.75m));
+        var time = new TextBoxTime { ValueDecimalToString = "2,05" };
+        Assert.Equal("0002:03", time.Text);
+        Assert.Equal(2.05m, time.ValueDecimal);
+    }
+
+    [Fact]
+    public void SearchPanelRaisesTheSearchAfterThePause()
+    {
+        using (var frm = new Form())
+        {
+            var sp = new SearchPanel();
+            frm.Controls.Add(sp);
+            frm.Show();
+            int iWywolan = 0;
+            sp.SearchEventHandler = (s, e) => iWywolan++;
+
+            Ui.Type(sp.Controls.OfType<TextBox>().Single(), "abc");
+            Assert.False(sp.BSzukajZmiana);
+            Ui.Pump(300);
+            Assert.Equal(0, iWywolan);
+            Ui.Pump(1300);
+            Assert.Equal(1, iWywolan);
+            Assert.Equal("abc", sp.SSzukajText);
+            Assert.True(sp.BSzukajZmiana);
+        }
+    }
+
+    [Fact]
+    public void MessageBoxReturnsTheButtonPressed()
+    {
+        Ui.Press("Nie");
+        Assert.Equal(DialogResult.No, FrmMsgBox.ShowDialog("Kontynuować?", "Program", Color.Red, MessageBoxButtons.YesNo, MsgBoxIcon.Question, "PL"));
+        Ui.Press("Close");
+        Assert.Equal(DialogResult.OK, FrmMsgBox.ShowDialog("Done.", "EN"));
+    }
+
+    [Fact]
+    public void WaitFormsStartAndStop()
+    {
+        FrmWait.StartWait("Proszę czekać");
+        Ui.Pump(800);
+        Assert.Contains(Application.OpenForms.Cast<Form>().ToArray(), f => f is FrmWait);
+        FrmWait.StopWait();
+
+        FrmWaitProgresSimple.StartWait(null, "Kopiowanie", 4);
+        Ui.Pump(800);
+        FrmWaitProgresSimple.SetValue(2);
+        Assert.Contains(Application.OpenForms.Cast<Form>().ToArray(), f => f is FrmWaitProgresSimple);
+        FrmWaitProgresSimple.StopWait();
+        Ui.Pump(300);
+        Assert.DoesNotContain(Application.OpenForms.Cast<Form>().ToArray(), f => f is FrmWait || f is FrmWaitProgresSimple);
+    }
+}

@@ -1,0 +1,84 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+
+// Mono's Windows Forms is not safe across threads at once, so the tests run one after another.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Drives Windows Forms windows as a user would: typing, pasting and clicking on the next modal window.</summary>
+static class Ui
+{
+    private static readonly MethodInfo miKeyDown = typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance);
+    private static readonly MethodInfo miKeyPress = typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance);
+
+    /// <summary>Each character goes through KeyDown and KeyPress, and is inserted at the caret unless refused.</summary>
+    public static void Type(TextBoxBase box, string sText)
+    {
+        foreach (char c in sText)
+        {
+            miKeyDown.Invoke(box, new object[] { new KeyEventArgs(Keys.None) });
+            var e = new KeyPressEventArgs(c);
+            miKeyPress.Invoke(box, new object[] { e });
+            if (!e.Handled)
+                box.SelectedText = c.ToString();
+        }
+    }
+
+    /// <summary>Ctrl+V with sText on the clipboard.</summary>
+    public static void Paste(TextBoxBase box, string sText)
+    {
+        miKeyDown.Invoke(box, new object[] { new KeyEventArgs(Keys.Control | Keys.V) });
+        box.SelectedText = sText;
+    }
+
+    /// <summary>Runs akcja on the next modal window once it is shown (and on no other).</summary>
+    public static void OnDialog(Action<Form> akcja)
+    {
+        Form[] przed = Application.OpenForms.Cast<Form>().ToArray();
+        var timer = new System.Windows.Forms.Timer { Interval = 150 };
+        timer.Tick += (s, e) =>
+        {
+            Form frm = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && !przed.Contains(f));
+            if (frm == null) return;
+            timer.Stop();
+            timer.Dispose();
+            akcja(frm);
+        };
+        timer.Start();
+    }
+
+    /// <summary>Clicks the button showing sText in the next modal window.</summary>
+    public static void Press(string sText)
+    {
+        OnDialog(f => Find<Button>(f, b => b.Text == sText).PerformClick());
+    }
+
+    public static T Find<T>(Control root, Func<T, bool> warunek) where T : Control
+    {
+        foreach (Control c in root.Controls)
+        {
+            if (c is T t && warunek(t)) return t;
+            T found = Find(c, warunek);
+            if (found != null) return found;
+        }
+        return null;
+    }
+
+    public static T Find<T>(Control root, string sName) where T : Control
+    {
+        return Find<T>(root, c => c.Name == sName);
+    }
+
+    /// <summary>Lets the message loop run for iMs milliseconds.</summary>
+    public static void Pump(int iMs)
+    {
+        DateTime koniec = DateTime.Now.AddMilliseconds(iMs);
+        while (DateTime.Now < koniec)
+        {
+            Application.DoEvents();
+            Thread.Sleep(10);
+        }
+    }
+}
