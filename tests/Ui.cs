@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -36,23 +37,54 @@ static class Ui
     /// <summary>Runs akcja on the next modal window once it is shown (and on no other).</summary>
     public static void OnDialog(Action<Form> akcja)
     {
-        Form[] przed = Application.OpenForms.Cast<Form>().ToArray();
-        var timer = new System.Windows.Forms.Timer { Interval = 150 };
-        timer.Tick += (s, e) =>
-        {
-            Form frm = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && !przed.Contains(f));
-            if (frm == null) return;
-            timer.Stop();
-            timer.Dispose();
-            akcja(frm);
-        };
-        timer.Start();
+        Steps(On<Form>(akcja));
     }
 
     /// <summary>Clicks the button showing sText in the next modal window.</summary>
     public static void Press(string sText)
     {
-        OnDialog(f => Find<Button>(f, b => b.Text == sText).PerformClick());
+        OnDialog(f => Click(f, sText));
+    }
+
+    public static void Click(Form frm, string sText)
+    {
+        Find<Button>(frm, b => b.Text == sText && b.Visible).PerformClick();
+    }
+
+    public static Tuple<Type, Action<Form>> On<T>(Action<T> akcja) where T : Form
+    {
+        return Tuple.Create<Type, Action<Form>>(typeof(T), f => akcja((T)f));
+    }
+
+    /// <summary>
+    /// Runs the steps in order, each on the newest modal window once it is of the step's type. A
+    /// step may open another window (its step then runs inside it) or leave its window open for a
+    /// later step. Returns the steps not run yet; when a window waits 30 s for a step that does not
+    /// fit, it is cancelled, so that a broken script ends instead of hanging.
+    /// </summary>
+    public static Queue<Tuple<Type, Action<Form>>> Steps(params Tuple<Type, Action<Form>>[] kroki)
+    {
+        var kolejka = new Queue<Tuple<Type, Action<Form>>>(kroki);
+        DateTime dOstatni = DateTime.Now;
+        var timer = new System.Windows.Forms.Timer { Interval = 150 };
+        timer.Tick += (s, e) =>
+        {
+            Form frm = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+            if (kolejka.Count == 0 || frm == null) return;
+            if (!kolejka.Peek().Item1.IsInstanceOfType(frm))
+            {
+                if ((DateTime.Now - dOstatni).TotalSeconds > 30) frm.DialogResult = DialogResult.Cancel;
+                return;
+            }
+            Action<Form> akcja = kolejka.Dequeue().Item2;
+            dOstatni = DateTime.Now;
+            if (kolejka.Count == 0) timer.Stop();
+            // Posted rather than run here: Mono does not tick a timer again while its Tick runs,
+            // and the step may open a window that the next step must reach.
+            frm.BeginInvoke(akcja, frm);
+        };
+        timer.Start();
+        return kolejka;
     }
 
     public static T Find<T>(Control root, Func<T, bool> warunek) where T : Control

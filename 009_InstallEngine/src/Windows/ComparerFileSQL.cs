@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace InstallEngine.Windows
 {
@@ -14,10 +15,10 @@ namespace InstallEngine.Windows
             string[] sWaro = sP_2.Split('.');
             string sTwo = sWart[0];
             string sPo = sWaro[0];
-            // Key is the text between the last backslash and the first dot, e.g.
+            // Key is the text between the last directory separator and the first dot, e.g.
             // "Data\SQL\12.csql" gives 12.
-            int iInt = Convert.ToInt32(sTwo.Substring(sTwo.LastIndexOf('\\') + 1));
-            int iIt = Convert.ToInt32(sPo.Substring(sTwo.LastIndexOf('\\') + 1));
+            int iInt = Convert.ToInt32(sTwo.Substring(sTwo.LastIndexOf(Path.DirectorySeparatorChar) + 1));
+            int iIt = Convert.ToInt32(sPo.Substring(sPo.LastIndexOf(Path.DirectorySeparatorChar) + 1));
 
             return iInt.CompareTo(iIt);
         }
