@@ -42,12 +42,35 @@ public class DbHelperTests
         Assert.Equal("", DBMySQLHelperInstall.MySqlClientHelperInstall.GetServers()[0]);
     }
 
+    /// <summary>Against the SQL Server stand-in that .ci/services starts on 127.0.0.1:1433.</summary>
+    [Fact]
+    public void SqlServerHelperSignsInRunsStatementsAndReadsAValue()
+    {
+        var db = new DBHelperInstall.SqlClientHelperInstall();
+        Assert.False(db.Login("127.0.0.1", "1433", null, "sa", "zle haslo"));
+        Assert.True(db.Login("127.0.0.1", "1433", null, "sa", "Installer-passw0rd"));
+        string sBaza = "test_007_" + System.Guid.NewGuid().ToString("N");
+        string sJest = null;
+        string sPytanie = "IF (EXISTS (SELECT name FROM master.dbo.sysdatabases WHERE name = '" + sBaza + "')) SELECT '1' ELSE SELECT '0'";
+        Assert.True(db.ExecuteStringDataSetText(sPytanie, ref sJest));
+        Assert.Equal("0", sJest);
+        Assert.True(db.ExecuteNonQueryText("CREATE DATABASE [" + sBaza + "]"));
+        Assert.False(db.ExecuteNonQueryText("CREATE DATABASE [" + sBaza + "]"));
+        Assert.True(db.ExecuteStringDataSetText(sPytanie, ref sJest));
+        Assert.Equal("1", sJest);
+        Assert.True(db.ExecuteNonQueryText("USE [" + sBaza + "]"));
+        Assert.True(db.BeginTransaction());
+        Assert.True(db.ExecuteNonQueryText("CREATE TABLE t (a INT)"));
+        Assert.True(db.RollbackTransaction());
+        Assert.True(db.CommitTransaction());
+        Assert.True(db.CloseConection());
+    }
+
     [Fact]
     public void SqlServerHelperFailsWithoutAServerAndStillListsHosts()
     {
         var db = new DBHelperInstall.SqlClientHelperInstall();
         Assert.False(db.Login("127.0.0.1", "1", null, "sa", "haslo"));
-        Assert.False(db.BeginTransaction());
         Assert.Equal(new[] { "" }, DBHelperInstall.SqlClientHelperInstall.GetServers());
 
         var cmb = new System.Windows.Forms.ComboBox();

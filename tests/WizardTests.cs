@@ -196,6 +196,30 @@ public class WizardTests : IDisposable
         Assert.Equal(3, File.ReadAllLines(ClsInstall.GetAppDataFolder() + "/SampleProgram.sec").Length);
     }
 
+    /// <summary>The "MM" steps against the SQL Server stand-in that .ci/services starts on 127.0.0.1:1433.</summary>
+    [Fact]
+    public void InstallCreatesTheSqlServerLoginDatabaseAndAdministrator()
+    {
+        ClsUIData dane = OdczytajUstawienia();
+        dane.sBazaDanychRodzajSQL = "MM";
+        string sId = Guid.NewGuid().ToString("N");
+        dane.sLoginProgramuSQL = "user_" + sId;
+        string sBaza = "sample_" + sId;
+        var db = new DBHelperInstall.SqlClientHelperInstall();
+        Assert.True(db.Login("127.0.0.1", "1433", null, "sa", "Installer-passw0rd"));
+
+        var frm = new FrmInstall(dane, "EN", sKatalog + "\\MM", "N", false, "setup.cin", "127.0.0.1", sBaza, true, "admin", "Admin-passw0rd", true, false);
+        Assert.Equal(DialogResult.Yes, frm.ShowDialog());
+
+        Assert.True(db.Login("127.0.0.1", "1433", sBaza, dane.sLoginProgramuSQL, dane.sHasloProgramuSQL));
+        string[] sZapis = File.ReadAllLines(Path.Combine(Path.GetTempPath(), "TdsServer.log")).Where(l => l.Contains(sBaza)).ToArray();
+        Assert.Contains(sZapis, l => l.EndsWith(": sp_adduser '" + dane.sLoginProgramuSQL + "'"));
+        Assert.Contains(sZapis, l => l.Contains("(transaction") && l.Contains(": CREATE TABLE UR_Role ("));
+        Assert.Contains(sZapis, l => l.Contains("(transaction") && l.Contains(": insert UR_Role(Login, Haslo, Imie, Nazwisko, Role, Aktywna) values(N'admin', N'" + CryptoAES.EncodeAES("Admin-passw0rd", "YOUR_DB_SETTINGS_KEY") + "'"));
+        Assert.Contains(": COMMIT TRANSACTION", sZapis.Last());
+        db.CloseConection();
+    }
+
     [Fact]
     public void WrongArchivePasswordEndsInTheErrorScreen()
     {

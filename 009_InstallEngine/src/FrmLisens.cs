@@ -166,6 +166,7 @@ public class FrmLisens : Form
         // 
         // FrmLisens
         // 
+        this.AcceptButton = this.btnDalej;
         this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
         this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
         this.ClientSize = new System.Drawing.Size(524, 372);
