@@ -75,6 +75,6 @@ public class DbHelperTests
 
         var cmb = new System.Windows.Forms.ComboBox();
         DBHelperInstall.SqlClientHelperInstall.GetServers(cmb);
-        Assert.Equal(1, cmb.Items.Count);
+        Assert.Single(cmb.Items);
     }
 }

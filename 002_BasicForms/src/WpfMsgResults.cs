@@ -162,8 +162,10 @@ public partial class WpfMsgResults : Window
 
         bool globalError = false;
 
-        int count = resultsString.Count;
-        int errorCount = errorString.Count;
+        // Either dictionary may be missing (ShowDialog passes them on when one is given); a missing
+        // one counts as empty.
+        int count = resultsString?.Count ?? 0;
+        int errorCount = errorString?.Count ?? 0;
 
         for (int i = 0; i < count; i++)
         {

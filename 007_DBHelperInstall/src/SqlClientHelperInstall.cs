@@ -1,7 +1,14 @@
 using System;
 using System.Collections.Generic;
+#if NETFRAMEWORK
+// The framework's client: Microsoft.Data.SqlClient's .NET Framework build needs a Windows-only
+// native library, which the Windows Forms version cannot load under Mono.
 using System.Data.Sql;
 using System.Data.SqlClient;
+#else
+using Microsoft.Data.Sql;
+using Microsoft.Data.SqlClient;
+#endif
 using Microsoft.Win32;
 using System.Data;
 
