@@ -83,6 +83,16 @@ public class InstallLibTests : IDisposable
         Assert.Equal("zawartość Pomoc/ReadMe.txt", File.ReadAllText(Path.Combine(sFolder, "program", "Pomoc", "ReadMe.txt")));
     }
 
+    [Fact]
+    public void SqlScriptsRunInNumericOrder()
+    {
+        string[] sPliki = { "Data/SQL/10.csql", "Data/SQL/2.csql", "Data/SQL/1.csql" };
+        Array.Sort(sPliki, new InstallEngine.Windows.ComparerFileSQL());
+        Assert.Equal(new[] { "Data/SQL/1.csql", "Data/SQL/2.csql", "Data/SQL/10.csql" }, sPliki);
+        // Each name's own folder is cut off, whatever the other's length.
+        Assert.True(new InstallEngine.Windows.ComparerFileSQL().Compare("SQL/2.csql", "Data/SQL/10.csql") < 0);
+    }
+
     /// <summary>Reads back a shell link: its description, target and icon.</summary>
     private static string[] ReadLink(string sPath)
     {

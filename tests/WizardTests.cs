@@ -52,6 +52,7 @@ public class WizardTests : IDisposable
         File.Delete(ClsInstall.GetAppDataFolder() + "/SampleProgram.sec");
         File.Delete(ClsInstall.GetPulpitUser() + "/Sample Program.lnk");
         Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Contoso Soft", false);
+        Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true).DeleteValue("Sample Program", false);
         var db = new DBMySQLHelperInstall.MySqlClientHelperInstall();
         Assert.True(db.Login("127.0.0.1", "3306", null, "installer", "installer"));
         Assert.True(db.ExecuteNonQueryText("DROP DATABASE IF EXISTS sample_program; DROP USER IF EXISTS 'sample_user'@'127.0.0.1'"));
@@ -161,39 +162,87 @@ public class WizardTests : IDisposable
         db.CloseConection();
     }
 
+    /// <summary>
+    /// "No" to the database question: FrmConnectProgram signs in to the program's existing database,
+    /// the install lays the program down, and the finish screen's choices act.
+    /// </summary>
     [Fact]
-    public void InstallWithoutDatabaseLaysDownFilesShortcutsAndRegistry()
+    public void ProgramOnlyInstallLaysDownFilesShortcutsRegistryAndFinishChoices()
     {
-        ClsUIData dane = OdczytajUstawienia();
-        string sFolder = sKatalog + "\\Program";
-        var frm = new FrmInstall(dane, "PL", sFolder, "U", true, "setup.cin", "127.0.0.1", "sample_program", false, null, null, false, false);
-        Assert.Equal(DialogResult.Yes, frm.ShowDialog());
-
-        sFolder = sKatalog + "/Program";
-        foreach (string sPlik in new[] { "SampleProgram.exe", "App.ico", "CzytajTo.txt", "setup.cry" })
-            Assert.True(File.Exists(sFolder + "/" + sPlik), sPlik);
-        // The copied setup file is signed with two more lines.
-        Assert.Equal(35, File.ReadAllLines(sFolder + "/setup.cin").Length);
-        Assert.True(File.Exists(ClsInstall.GetPulpitUser() + "/Sample Program.lnk"));
-        Assert.True(File.Exists("/Contoso Sample/Odinstaluj Sample Program.lnk"));
-        Assert.True(File.Exists("/Contoso Sample/Contoso Soft.url"));
-
-        string sGuid = ClsInstall.GetGUIDByName("SampleProgram.exe", sKatalog + "\\Program");
-        using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Contoso Soft\Sample Program"))
+        var admin = new DBMyHelperInstall.MySqlClientHelperInstall();
+        Assert.True(admin.Login("127.0.0.1", "3306", null, "installer", "installer"));
+        Assert.True(admin.ExecuteNonQueryText("CREATE DATABASE sample_program; CREATE USER 'sample_user'@'127.0.0.1' IDENTIFIED BY 'Sample-db-passw0rd'; GRANT ALL ON sample_program.* TO 'sample_user'@'127.0.0.1'"));
+        admin.CloseConection();
+        var kroki = Ui.Steps(
+            Ui.On<FrmStart>(f => { ((ComboBox)Ui.Find<Control>(f, "cmbJezyk")).SelectedItem = "Polski"; Ui.Click(f, "Next"); }),
+            Ui.On<FrmLisens>(f => { ((CheckBox)Ui.Find<Control>(f, "cbxAkceptuje")).Checked = true; Ui.Click(f, "Dalej"); }),
+            Ui.On<FrmQuestion>(f => Ui.Click(f, "Nie")),
+            Ui.On<FrmConnectProgram>(f => { Wpisz(f, "cmbHost", "127.0.0.1"); Wpisz(f, "txtPort", "3306"); Ui.Click(f, "Dalej"); }),
+            Ui.On<FrmMsgBox>(f => Ui.Click(f, "Zamknij")),
+            Ui.On<FrmFolder>(f => { ((RadioButton)Ui.Find<Control>(f, "rdbPulpitUser")).Checked = true; Ui.Click(f, "Instaluj"); }),
+            Ui.On<FrmFinish>(f =>
+            {
+                ((CheckBox)Ui.Find<Control>(f, "cbxDodajProgramDoAutostart")).Checked = true;
+                ((CheckBox)Ui.Find<Control>(f, "cbxUruchomProgram")).Checked = true;
+                Ui.Click(f, "Zamknij");
+            }));
+        try
         {
-            Assert.Equal(sGuid, key.GetValue("GUID"));
-            Assert.Equal("1.2.3", key.GetValue("VERSION"));
-        }
-        using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\" + sGuid))
-            Assert.Equal(sKatalog + "\\Program\\UninstallSampleProgram.exe \"" + sKatalog + "\\Program\"", key.GetValue("UninstallString"));
-        Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\" + sGuid, false);
+            Main();
+            Assert.Empty(kroki);
 
-        string sAppData = ClsInstall.GetAppDataFolder() + "/Sample Program";
-        Assert.Equal("PL", CryptoBase64.DecodeBase64(File.ReadAllText(sAppData + "/setup.lae").Trim()));
-        Assert.Equal(new[] { "127.0.0.1", "sample_program", "sample_user", "Sample-db-passw0rd" },
-                     CryptoAES.DecodeAES_Array(File.ReadAllLines(sAppData + "/BDConnect.dbc"), "YOUR_DB_SETTINGS_KEY"));
-        Assert.True(File.Exists(sAppData + "/Templates/Szablon.txt"));
-        Assert.Equal(3, File.ReadAllLines(ClsInstall.GetAppDataFolder() + "/SampleProgram.sec").Length);
+            string sFolder = sKatalog + "/Sample Program";
+            foreach (string sPlik in new[] { "SampleProgram.exe", "App.ico", "CzytajTo.txt", "setup.cry" })
+                Assert.True(File.Exists(sFolder + "/" + sPlik), sPlik);
+            // The copied setup file is signed with two more lines.
+            Assert.Equal(35, File.ReadAllLines(sFolder + "/setup.cin").Length);
+            Assert.True(File.Exists(ClsInstall.GetPulpitUser() + "/Sample Program.lnk"));
+            Assert.True(File.Exists("/Contoso Sample/Odinstaluj Sample Program.lnk"));
+            Assert.True(File.Exists("/Contoso Sample/Contoso Soft.url"));
+
+            string sWindowsFolder = sKatalog + "\\Sample Program";
+            string sGuid = ClsInstall.GetGUIDByName("SampleProgram.exe", sWindowsFolder);
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Contoso Soft\Sample Program"))
+            {
+                Assert.Equal(sGuid, key.GetValue("GUID"));
+                Assert.Equal("1.2.3", key.GetValue("VERSION"));
+            }
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\" + sGuid))
+                Assert.Equal(sWindowsFolder + "\\UninstallSampleProgram.exe \"" + sWindowsFolder + "\"", key.GetValue("UninstallString"));
+            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\" + sGuid, false);
+
+            string sAppData = ClsInstall.GetAppDataFolder() + "/Sample Program";
+            Assert.Equal("PL", CryptoBase64.DecodeBase64(File.ReadAllText(sAppData + "/setup.lae").Trim()));
+            Assert.Equal(new[] { "127.0.0.1", "sample_program", "sample_user", "Sample-db-passw0rd" },
+                         CryptoAES.DecodeAES_Array(File.ReadAllLines(sAppData + "/BDConnect.dbc"), "YOUR_DB_SETTINGS_KEY"));
+            Assert.True(File.Exists(sAppData + "/Templates/Szablon.txt"));
+            Assert.Equal(3, File.ReadAllLines(ClsInstall.GetAppDataFolder() + "/SampleProgram.sec").Length);
+
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run"))
+                Assert.Equal(sWindowsFolder + "\\SampleProgram.exe", key.GetValue("Sample Program"));
+            Assert.True(ZamknijProgram(), "the installed program was not started");
+        }
+        finally
+        {
+            ZamknijProgram();
+        }
+    }
+
+    /// <summary>Ends the installed sample program (Mono runs it as mono ...SampleProgram.exe); true when it ran.</summary>
+    private static bool ZamknijProgram()
+    {
+        for (int i = 0; i < 50; i++, System.Threading.Thread.Sleep(100))
+            foreach (string sProc in Directory.GetDirectories("/proc"))
+            {
+                int iPid;
+                string sCmd;
+                if (!int.TryParse(Path.GetFileName(sProc), out iPid)) continue;
+                try { sCmd = File.ReadAllText(sProc + "/cmdline"); } catch (Exception) { continue; }
+                if (!sCmd.Contains("SampleProgram.exe")) continue;
+                System.Diagnostics.Process.GetProcessById(iPid).Kill();
+                return true;
+            }
+        return false;
     }
 
     /// <summary>The "MM" steps against the SQL Server stand-in that .ci/services starts on 127.0.0.1:1433.</summary>
