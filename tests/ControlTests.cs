@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
@@ -121,7 +122,8 @@ public class ControlTests
             Assert.False(sp.BSzukajZmiana);
             Ui.Pump(300);
             Assert.Equal(0, iWywolan);
-            Ui.Pump(1300);
+            Assert.True(Ui.WaitFor(() => iWywolan > 0, 5000));
+            Ui.Pump(200);
             Assert.Equal(1, iWywolan);
             Assert.Equal("abc", sp.SSzukajText);
             Assert.True(sp.BSzukajZmiana);
@@ -140,17 +142,15 @@ public class ControlTests
     [Fact]
     public void WaitFormsStartAndStop()
     {
+        Func<Func<Form, bool>, bool> otwarte = warunek => Application.OpenForms.Cast<Form>().ToArray().Any(warunek);
         FrmWait.StartWait("Proszę czekać");
-        Ui.Pump(800);
-        Assert.Contains(Application.OpenForms.Cast<Form>().ToArray(), f => f is FrmWait);
+        Assert.True(Ui.WaitFor(() => otwarte(f => f is FrmWait), 5000));
         FrmWait.StopWait();
 
         FrmWaitProgresSimple.StartWait(null, "Kopiowanie", 4);
-        Ui.Pump(800);
+        Assert.True(Ui.WaitFor(() => otwarte(f => f is FrmWaitProgresSimple), 5000));
         FrmWaitProgresSimple.SetValue(2);
-        Assert.Contains(Application.OpenForms.Cast<Form>().ToArray(), f => f is FrmWaitProgresSimple);
         FrmWaitProgresSimple.StopWait();
-        Ui.Pump(300);
-        Assert.DoesNotContain(Application.OpenForms.Cast<Form>().ToArray(), f => f is FrmWait || f is FrmWaitProgresSimple);
+        Assert.True(Ui.WaitFor(() => !otwarte(f => f is FrmWait || f is FrmWaitProgresSimple), 5000));
     }
 }

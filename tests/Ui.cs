@@ -103,6 +103,15 @@ static class Ui
         return Find<T>(root, c => c.Name == sName);
     }
 
+    /// <summary>Lets the message loop run until warunek holds, for at most iMs milliseconds.</summary>
+    public static bool WaitFor(Func<bool> warunek, int iMs)
+    {
+        DateTime koniec = DateTime.Now.AddMilliseconds(iMs);
+        while (!warunek() && DateTime.Now < koniec)
+            Pump(20);
+        return warunek();
+    }
+
     /// <summary>Lets the message loop run for iMs milliseconds.</summary>
     public static void Pump(int iMs)
     {
