@@ -102,6 +102,7 @@ public class ControlTests
     {
         Assert.Equal("0002:06", TextBoxTime.ConvertToString(2.1m));
         Assert.Equal("0002:45", TextBoxTime.ConvertToString(2.75m));
+        Assert.Equal("0000:20", TextBoxTime.ConvertToString(TextBoxTime.ConvertToDecimal("0000:20")));
         var time = new TextBoxTime { ValueDecimalToString = "2,05" };
         Assert.Equal("0002:03", time.Text);
         Assert.Equal(2.05m, time.ValueDecimal);

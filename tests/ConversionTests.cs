@@ -34,6 +34,8 @@ public class ConversionTests
     {
         Assert.Equal("12", MoneyRounding.RoundToInt("12,"));
         Assert.Equal("13", MoneyRounding.RoundToInt("12,7"));
+        Assert.Equal(1234, MoneyParsing.ToInt("1.234,50"));
+        Assert.Equal(0, MoneyParsing.ToInt("-"));
     }
 
     [Fact]
@@ -42,6 +44,8 @@ public class ConversionTests
         Assert.Equal("1234.50", MoneySqlConversions.ConvertToSQL("1.234,50"));
         Assert.Equal("1234,50", MoneySqlConversions.ConvertFromSQL("1234.50"));
         Assert.Equal("1234.5", MoneyConversions.ChangeDecimalToSQL("1.234,5"));
+        Assert.Equal("0.00", MoneyConversions.ChangeDecimalToSQL("-"));
+        Assert.Equal("0.00", MoneySqlConversions.ChangeDecimalToSQL("-"));
     }
 
     [Fact]
@@ -52,5 +56,6 @@ public class ConversionTests
         Assert.Equal("0002:30", TimeConversions.ConvertToString(2.5m));
         Assert.Equal("0002:06", TimeConversions.ConvertToString(2.1m));
         Assert.Equal("0002:03", TimeConversions.ConvertToString(2.05m));
+        Assert.Equal("0000:20", TimeConversions.ConvertToString(TimeConversions.ConvertToDecimal("0:20")));
     }
 }

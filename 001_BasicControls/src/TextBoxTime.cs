@@ -135,12 +135,12 @@ namespace BasicControls
 		}
 
 		/// <summary>
-		/// Inverse of ConvertToDecimal, padded to fit the mask. The fraction is found only after a
-		/// comma.
+		/// Inverse of ConvertToDecimal, padded to fit the mask. The culture's decimal separator is
+		/// read as a comma.
 		/// </summary>
 		public static string ConvertToString(decimal dG)
 		{
-			string sFullValue = dG.ToString();
+			string sFullValue = dG.ToString().Replace(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator, ",");
 			string[] sArray = null;
 
 			if (sFullValue.IndexOf(',') != -1)
@@ -149,12 +149,13 @@ namespace BasicControls
 				sArray = new string[2] { sFullValue,"0" };
 
 			// At most three fraction digits are kept and scaled by their count: "2,75" is 75
-			// hundredths of an hour, 45 minutes, so the result is "0002:45".
+			// hundredths of an hour, 45 minutes, so the result is "0002:45". The minutes are rounded
+			// to a tenth first, so the cut digits of 20 minutes ("333", 19,98) still give 20.
 			if (sArray[1].Length > 3)
 				sArray[1] = sArray[1].Substring(0, 3);
 
 			string sH = sArray[0];
-			string sHM = Convert.ToString((int)((Convert.ToDecimal(sArray[1]) * 60) / (decimal)Math.Pow(10, sArray[1].Length)));
+			string sHM = Convert.ToString((int)Math.Round((Convert.ToDecimal(sArray[1]) * 60) / (decimal)Math.Pow(10, sArray[1].Length), 1));
 
 			if (sH.Length == 1)
 				sH = "000" + sH;
@@ -211,7 +212,7 @@ namespace BasicControls
 							sArray[1] = sArray[1].Substring(0, 3);
 
 						string sH = sArray[0];
-						string sHM = Convert.ToString((int)((Convert.ToDecimal(sArray[1]) * 60) / (decimal)Math.Pow(10, sArray[1].Length)));
+						string sHM = Convert.ToString((int)Math.Round((Convert.ToDecimal(sArray[1]) * 60) / (decimal)Math.Pow(10, sArray[1].Length), 1));
 
 						if (sH.Length == 1)
 							sH = "000" + sH;

@@ -45,7 +45,7 @@ namespace BasicConversions
             if (string.IsNullOrWhiteSpace(sValue)) return sValue;
 
             // A lone minus sign is treated as zero.
-            if (sValue == "-") return "0,00";
+            if (sValue == "-") return "0.00";
 
             // Removes spaces and thousands marks, then turns the decimal separator into a dot:
             // "1.234,50" becomes "1234.50".
@@ -59,7 +59,7 @@ namespace BasicConversions
         {
             if (string.IsNullOrWhiteSpace(sValue)) return sValue;
 
-            if (sValue == "-") return "0,00";
+            if (sValue == "-") return "0" + ClsCulture.CDecimalsSeparator + "00";
 
             // Dots are not treated as thousands marks here; every dot becomes the decimal
             // separator.
@@ -73,7 +73,7 @@ namespace BasicConversions
         {
             if (string.IsNullOrWhiteSpace(sValue)) return sValue;
 
-            if (sValue == "-") return "0,00";
+            if (sValue == "-") return "0" + ClsCulture.CDecimalsSeparator + "00";
 
             // Only removes grouping; the decimal separator is left as is, so the result fits this
             // notation and not the database one.
@@ -143,11 +143,8 @@ namespace BasicConversions
 
             if (!sWartosc.Contains(string.Empty + ClsCulture.CDecimalsSeparator)) return sWartosc;
 
-            // With 2 places, "5,00" becomes "5", while "5,50" loses one zero and becomes "5,5".
-            if (sWartosc.EndsWith(",00")) return sWartosc.Substring(0, sWartosc.Length - 3);
-            else if (sWartosc.EndsWith("0")) return sWartosc.Substring(0, sWartosc.Length - 1);
-
-            return sWartosc;
+            // "5,00" and "5,0" become "5", while "5,50" loses its zero and becomes "5,5".
+            return sWartosc.TrimEnd('0').TrimEnd(ClsCulture.CDecimalsSeparator);
         }
 
         /// <summary>
@@ -319,7 +316,7 @@ namespace BasicConversions
                     {
                         // On carry the whole part moves one step away from zero: 2,996 becomes
                         // 3,00 and -2,996 becomes -3,00.
-                        sFinalString = AddZeros(Convert.ToString(sBeforeColon.StartsWith("-") ? int.Parse(sBeforeColon) - 1 : int.Parse(sBeforeColon) + 1));
+                        sFinalString = AddZeros(Convert.ToString(sBeforeColon.StartsWith("-") ? long.Parse(sBeforeColon) - 1 : long.Parse(sBeforeColon) + 1));
                     }
 
                     return Convert.ToDecimal(sFinalString);

@@ -46,20 +46,15 @@ public static class MoneyFormatting
     }
 
     /// <summary>
-    /// Removes at most one trailing zero, or the whole ",00" suffix, per call; text without the
-    /// culture decimal separator comes back unchanged.
+    /// Removes the trailing zeros of the fraction, and the separator once none is left; text
+    /// without the culture decimal separator comes back unchanged.
     /// </summary>
     public static string TrimZiros(string sWartosc)
     {
         if (string.IsNullOrEmpty(sWartosc)) return sWartosc;
         if (!sWartosc.Contains($"{string.Empty}{ClsCulture.CDecimalsSeparator}")) return sWartosc;
 
-        if (sWartosc.EndsWith(",00"))
-            return sWartosc.Substring(0, sWartosc.Length - 3);
-        else if (sWartosc.EndsWith("0"))
-            return sWartosc.Substring(0, sWartosc.Length - 1);
-
-        return sWartosc;
+        return sWartosc.TrimEnd('0').TrimEnd(ClsCulture.CDecimalsSeparator);
     }
 	
 	/// <summary>

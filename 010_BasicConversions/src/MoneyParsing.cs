@@ -12,7 +12,7 @@ public static class MoneyParsing
     {
         if (string.IsNullOrWhiteSpace(sValue)) return sValue;
         // A lone minus, as left while typing a negative number, is treated as zero.
-        if (sValue == "-") return "0,00";
+        if (sValue == "-") return "0" + ClsCulture.CDecimalsSeparator + "00";
 
         return sValue.Replace($"{string.Empty}{ClsCulture.CThousandsSeparator}", "").Replace(" ", "");
     }
@@ -36,7 +36,7 @@ public static class MoneyParsing
     {
         if (string.IsNullOrEmpty(sValue)) return 0;
 
-        return int.Parse(ChangeValueToDecimal(sValue));
+        return (int)ConvertToDecimal(sValue);
     }
 
     public static bool IsDecimal(string sValue)

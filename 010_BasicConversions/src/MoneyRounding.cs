@@ -115,7 +115,7 @@ public static class MoneyRounding
                     sResult = sHead + "," + sResultTail;
                 else
                 {
-                    sResult = MoneyFormatting.AddZeros(Convert.ToString(sHead.StartsWith("-") ? int.Parse(sHead) - 1 : int.Parse(sHead) + 1));
+                    sResult = MoneyFormatting.AddZeros(Convert.ToString(sHead.StartsWith("-") ? long.Parse(sHead) - 1 : long.Parse(sHead) + 1));
                 }
 
                 return Convert.ToDecimal(sResult);

@@ -9,8 +9,8 @@ public static class MoneySqlConversions
 	public static string ChangeDecimalToSQL(string sValue)
 	{
         if (string.IsNullOrWhiteSpace(sValue)) return sValue;
-        // A lone minus maps to "0,00" here, while ConvertToSQL maps it to an empty string.
-        if (sValue == "-") return "0,00";
+        // A lone minus maps to "0.00" here, while ConvertToSQL maps it to an empty string.
+        if (sValue == "-") return "0.00";
 
         return sValue.Replace(" ", "").Replace($"{string.Empty}{ClsCulture.CThousandsSeparator}", "").Replace(ClsCulture.CDecimalsSeparator, '.');
     }
@@ -18,7 +18,7 @@ public static class MoneySqlConversions
 	public static string ChangeSQLToDecimal(string sValue)
 	{
         if (string.IsNullOrWhiteSpace(sValue)) return sValue;
-        if (sValue == "-") return "0,00";
+        if (sValue == "-") return "0" + ClsCulture.CDecimalsSeparator + "00";
 
         return sValue.Replace('.', ClsCulture.CDecimalsSeparator);
     }

@@ -68,7 +68,7 @@ public static class TimeConversions
     /// </summary>
     public static string ConvertToString(decimal dG)
     {
-        string sValue = dG.ToString();
+        string sValue = dG.ToString().Replace(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator, ",");
         string[] parts;
 
         if (sValue.IndexOf(',') != -1)
@@ -77,10 +77,11 @@ public static class TimeConversions
             parts = new string[] { sValue, "0" };
 
         // Only three fraction digits are kept; they are scaled by their count, so "1" is a tenth
-        // (6 minutes) and "05" five hundredths (3 minutes).
+        // (6 minutes) and "05" five hundredths (3 minutes). The cut digits can leave a whole minute
+        // just short ("333" of 20 minutes gives 19,98), so the minutes are rounded to a tenth first.
         if (parts[1].Length > 3) parts[1] = parts[1].Substring(0, 3);
         string h = parts[0];
-        string m = Convert.ToString((int)(Convert.ToDecimal(parts[1]) * 60 / (decimal)Math.Pow(10, parts[1].Length)));
+        string m = Convert.ToString((int)Math.Round(Convert.ToDecimal(parts[1]) * 60 / (decimal)Math.Pow(10, parts[1].Length), 1));
 
         // Hours are zero-padded to four digits.
         if (h.Length == 1) h = "000" + h;
