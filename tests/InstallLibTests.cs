@@ -150,7 +150,7 @@ public class InstallLibTests : IDisposable
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\" + sGuid))
             {
                 Assert.Equal("Test Program", key.GetValue("DisplayName"));
-                Assert.Equal(sFolder + "\\Uninstall.exe \"" + sFolder + "\"", key.GetValue("UninstallString"));
+                Assert.Equal("\"" + sFolder + "\\Uninstall.exe\" \"" + sFolder + "\"", key.GetValue("UninstallString"));
                 Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), key.GetValue("InstallDate"));
             }
 

@@ -133,10 +133,11 @@ public class WizardTests : IDisposable
     [Fact]
     public void WizardInstallsTheProgramAndItsMySqlDatabase()
     {
+        string sPytanie = null;
         var kroki = Ui.Steps(
             Ui.On<FrmStart>(f => { ((ComboBox)Ui.Find<Control>(f, "cmbJezyk")).SelectedItem = "English"; Ui.Click(f, "Next"); }),
             Ui.On<FrmLisens>(f => { ((CheckBox)Ui.Find<Control>(f, "cbxAkceptuje")).Checked = true; Ui.Click(f, "Next"); }),
-            Ui.On<FrmQuestion>(f => Ui.Click(f, "Yes")),
+            Ui.On<FrmQuestion>(f => { sPytanie = Ui.Find<Label>(f, "labOpis").Text; Ui.Click(f, "Yes"); }),
             Ui.On<FrmConnectSQL>(f =>
             {
                 Wpisz(f, "cmbHost", "127.0.0.1");
@@ -151,6 +152,7 @@ public class WizardTests : IDisposable
             Ui.On<FrmFinish>(f => Ui.Click(f, "Close")));
         Main();
         Assert.Empty(kroki);
+        Assert.Equal("Do you want to install the SQL database?", sPytanie);
 
         string sFolder = sKatalog + "/Sample Program";
         Assert.True(File.Exists(sFolder + "/SampleProgram.exe"));
@@ -208,7 +210,7 @@ public class WizardTests : IDisposable
                 Assert.Equal("1.2.3", key.GetValue("VERSION"));
             }
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\" + sGuid))
-                Assert.Equal(sWindowsFolder + "\\UninstallSampleProgram.exe \"" + sWindowsFolder + "\"", key.GetValue("UninstallString"));
+                Assert.Equal("\"" + sWindowsFolder + "\\UninstallSampleProgram.exe\" \"" + sWindowsFolder + "\"", key.GetValue("UninstallString"));
             Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\" + sGuid, false);
 
             string sAppData = ClsInstall.GetAppDataFolder() + "/Sample Program";

@@ -144,9 +144,8 @@ namespace CryptoLib
 
             try
             {
-                RegistryKey key;
-                key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, registryView).OpenSubKey(OPEN_REG_SUB);
-
+                using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, registryView))
+                using (RegistryKey key = baseKey.OpenSubKey(OPEN_REG_SUB))
                 if (key != null)
                 {
                     var versionValue = key.GetValue("Version");

@@ -82,6 +82,9 @@ namespace DBMyHelperInstall
                 return false;
             }
 
+            // The connection replaced here is closed first, so a repeated Login leaves none open.
+            if (DbConnection_Proc != null)
+                DbConnection_Proc.Close();
             DbConnectionString_Proc = liStringConnection;
             DbConnection_Proc = vDbConnection;
             return true;
@@ -241,11 +244,13 @@ namespace DBMyHelperInstall
                     cmd.CommandText = sqlText;
                     cmd.CommandTimeout = iTimeOut;
 
-                    DbDataReader dr = cmd.ExecuteReader();
-                    // Only replaced after ExecuteReader succeeds, so on failure the caller's table
-                    // is left as it was.
-                    dataTable = new DataTable();
-                    dataTable.Load(dr);
+                    using (DbDataReader dr = cmd.ExecuteReader())
+                    {
+                        // Only replaced after ExecuteReader succeeds, so on failure the caller's table
+                        // is left as it was.
+                        dataTable = new DataTable();
+                        dataTable.Load(dr);
+                    }
                 }
             }
             catch (Exception)
@@ -304,6 +309,8 @@ namespace DBMyHelperInstall
             try
             {
                 dbConnection.Close();
+                // Closing rolls back a pending transaction, so it is dropped here too.
+                dbTransaction = null;
             }
             catch (Exception)
             {
@@ -318,8 +325,8 @@ namespace DBMyHelperInstall
         #region Auxiliares
         private bool EnableOpenConection()
         {
-            // Only Closed or Broken trigger a reopen; Broken must be reopened before use, while
-            // other states are left alone.
+            // Only Closed or Broken trigger a reopen; Broken must be closed and reopened before
+            // use, while other states are left alone.
             if (dbConnection.State == ConnectionState.Closed || dbConnection.State == ConnectionState.Broken)
             {
                 if (!OpenConection())
@@ -343,6 +350,8 @@ namespace DBMyHelperInstall
         {
             try
             {
+                if (dbConnection.State == ConnectionState.Broken)
+                    dbConnection.Close();
                 dbConnection.Open();
             }
             catch (Exception)

@@ -219,6 +219,9 @@ namespace DBHelperInstall
                 return false;
             }
 
+            // The connection replaced here is closed, so a repeated Login leaves none open.
+            if (sqlConnection_Proc != null)
+                sqlConnection_Proc.Close();
             sqlConnectionString_Proc = connection;
             sqlConnection_Proc = sqlConnection_O;
 
@@ -521,8 +524,10 @@ namespace DBHelperInstall
             try
             {
                 // Close keeps the connection object and its string, so the next command reopens it
-                // through EnableOpenConection.
+                // through EnableOpenConection. It rolls back a pending transaction, which is
+                // dropped too.
                 sqlConnection.Close();
+                sqlTransaction = null;
             }
             catch (SqlException)
             {
@@ -561,6 +566,9 @@ namespace DBHelperInstall
         {
             try
             {
+                // A broken connection must be closed before it can open again.
+                if (sqlConnection.State == ConnectionState.Broken)
+                    sqlConnection.Close();
                 sqlConnection.Open();
             }
 

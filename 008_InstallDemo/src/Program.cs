@@ -60,7 +60,7 @@ namespace InstallDemo
                 String sPytanieZapisane = "Czy zainstalować bazę danych SQL?";
                 // Here the default text is Polish. Any code not listed, including "PL", gets it,
                 // unlike the other messages, which default to English.
-                if (sJezyk == "EN") sPytanieZapisane = "Did you install the SQL database?";
+                if (sJezyk == "EN") sPytanieZapisane = "Do you want to install the SQL database?";
                 else if (sJezyk == "NI") sPytanieZapisane = "Installieren Sie die SQL-Datenbank?";
                 else if (sJezyk == "FR") sPytanieZapisane = "Installez-vous la base de données SQL?";
                 else if (sJezyk == "HI") sPytanieZapisane = "¿Instalas la base de datos SQL?";

@@ -211,10 +211,10 @@ namespace InstallEngine
                          // Recorded in yyyyMMdd form, as the Uninstall entry expects, for example
                          // 20240131.
                          myapp.SetValue("InstallDate",        DateTime.Now.ToString("yyyyMMdd"),    RegistryValueKind.String);
-                         // The installed executable is also the uninstaller; the program folder is
-                         // passed as its argument in quotes so that a path with spaces arrives as
-                         // one argument. The executable path itself is not quoted.
-                         myapp.SetValue("UninstallString",    sProgramFolder + "\\" + sProgramAsemblyName + " \"" + sProgramFolder + "\"", RegistryValueKind.String);
+                         // The installed executable is also the uninstaller; its path and the program
+                         // folder passed as its argument are both quoted, so that a path with spaces
+                         // stays whole.
+                         myapp.SetValue("UninstallString",    "\"" + sProgramFolder + "\\" + sProgramAsemblyName + "\" \"" + sProgramFolder + "\"", RegistryValueKind.String);
                     }
                     finally
                     {
@@ -283,6 +283,8 @@ namespace InstallEngine
                     {
                         if (myapp != null)
                             myapp.Close();
+                        if (epixKey != null)
+                            epixKey.Close();
                     }
                 }
                 catch
@@ -465,8 +467,9 @@ namespace InstallEngine
         {
             // OpenSubKey returns null when the Run key does not exist, and GetValue would then
             // throw.
-            if (Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true).GetValue(sApplicationName) == null) 
-                return false;
+            using (RegistryKey runKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true))
+                if (runKey.GetValue(sApplicationName) == null) 
+                    return false;
 
             return true;
             
@@ -476,7 +479,8 @@ namespace InstallEngine
             // An existing startup entry with this name is left untouched, even if it points to a
             // different path.
             if (!IsStartupItem(sApplicationName)) 
-                 Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true).SetValue(sApplicationName, sDirectoryAndFileName);
+                 using (RegistryKey runKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true))
+                     runKey.SetValue(sApplicationName, sDirectoryAndFileName);
         }
     }
 }

@@ -55,8 +55,8 @@ public class FrmFinish : FrmError
         }
 
         // Only "0" hides a box, but the properties count it only for "1".
-        cbxPokazPlikReadMe.Visible = clsUIData.sPokazReadMeFile != "0";
-        cbxDodajProgramDoAutostart.Visible = clsUIData.sDodajProgramDoAutostart != "0";
+        cbxPokazPlikReadMe.Visible = clsUIData.sPokazReadMeFile == "1";
+        cbxDodajProgramDoAutostart.Visible = clsUIData.sDodajProgramDoAutostart == "1";
     }
 
     /// <summary>

@@ -123,7 +123,10 @@ namespace DBMySQLHelperInstall
             }
 
             // The ref outputs are written only after Open succeeds, so on failure the caller's
-            // previous connection and string stay as they were.
+            // previous connection and string stay as they were; on success the connection they
+            // held is closed.
+            if (DbConnection_Proc != null)
+                DbConnection_Proc.Close();
             DbConnectionString_Proc = DbConnectionString;
             DbConnection_Proc = oDbConnection;
 
@@ -317,8 +320,9 @@ namespace DBMySQLHelperInstall
             // Cierra la conexión MySql
             try
             {
-                // Closing does not clear dbTransaction on this instance.
+                // Closing rolls back a pending transaction, so it is dropped here too.
                 dbConnection.Close();
+                dbTransaction = null;
             }
             catch (Exception)
             {

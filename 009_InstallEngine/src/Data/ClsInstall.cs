@@ -190,10 +190,10 @@ namespace InstallEngine.Data
                         // The date is written as eight digits, year, month, day, taken from the
                         // local clock, e.g. 20240315.
                         subKey.SetValue("InstallDate", DateTime.Now.ToString("yyyyMMdd"));
-                        // The uninstaller is the program's own executable. The install folder is
-                        // passed as a quoted argument so that paths containing spaces stay a
-                        // single argument.
-                        subKey.SetValue("UninstallString", sProgramFolder + "\\" + sProgramAsemblyName + " \"" + sProgramFolder + "\"");
+                        // The uninstaller is the program's own executable. Its path and the install
+                        // folder passed as its argument are both quoted so that paths containing
+                        // spaces stay whole.
+                        subKey.SetValue("UninstallString", "\"" + sProgramFolder + "\\" + sProgramAsemblyName + "\" \"" + sProgramFolder + "\"");
                     }
                     finally
                     {
@@ -250,14 +250,13 @@ namespace InstallEngine.Data
                     try
                     {
                         // The program key sits under a shared parent key. Either key is reused
-                        // when it already exists. The handle to the parent is replaced by the
-                        // child without being closed, and the finally block closes only the
-                        // innermost key.
-                        subKey = key.OpenSubKey(sKluczGlowny, true) ?? key.CreateSubKey(sKluczGlowny); 
+                        // when it already exists. The parent is closed when the block ends, the
+                        // program key in the finally block.
+                        using RegistryKey? parentKey = key.OpenSubKey(sKluczGlowny, true) ?? key.CreateSubKey(sKluczGlowny); 
                             
-                        if (subKey == null) return false;
+                        if (parentKey == null) return false;
 
-                        subKey = subKey.OpenSubKey(sProgramName, true) ?? subKey.CreateSubKey(sProgramName);
+                        subKey = parentKey.OpenSubKey(sProgramName, true) ?? parentKey.CreateSubKey(sProgramName);
 
                         if (subKey == null) return false;
 

@@ -104,18 +104,22 @@ namespace InstallEngine.Windows
     private void SetHosts()
       {
       WpfWait.StartWait(null, sJezyk);
+      try
+        {
+        cmbHost.Items.Clear();
 
-      cmbHost.Items.Clear();
+        // "MY" lists MySQL servers. Every other value, including "MM", lists SQL Server instances.
+        foreach (string sServerInstance in clsUIData.sBazaDanychRodzajSQL == "MY" ? MySqlClientHelperInstall.GetServers() : SqlClientHelperInstall.GetServers())
+          cmbHost.Items.Add(sServerInstance);
 
-      // "MY" lists MySQL servers. Every other value, including "MM", lists SQL Server instances.
-      foreach (string sServerInstance in clsUIData.sBazaDanychRodzajSQL == "MY" ? MySqlClientHelperInstall.GetServers() : SqlClientHelperInstall.GetServers())
-        cmbHost.Items.Add(sServerInstance);
-
-      // Selects the first server. If the list is empty, SelectedIndex is set to 0 with nothing in
-      // Items. If enumeration throws, StopWait is never reached.
-      cmbHost.SelectedIndex = 0;
-
-      WpfWait.StopWait();
+        // Selects the first server. If the list is empty, SelectedIndex is set to 0 with nothing in
+        // Items. If enumeration throws, the wait indicator is still closed.
+        cmbHost.SelectedIndex = 0;
+        }
+      finally
+        {
+        WpfWait.StopWait();
+        }
       }
 
     private void TitleBar_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

@@ -199,18 +199,24 @@ namespace  InstallEngine.Windows
         private void SetHosts()
         {
             WpfWait.StartWait(null, this.sJezyk);
-            this.cmbHost.Items.Clear();
-            IEnumerable<string> serwery = this.clsUIData.sBazaDanychRodzajSQL == "MY"
-                ? MySqlClientHelperInstall.GetServers()
-                : SqlClientHelperInstall.GetServers();
-            foreach (string s in serwery)
+            try
             {
-                this.cmbHost.Items.Add(s);
+                this.cmbHost.Items.Clear();
+                IEnumerable<string> serwery = this.clsUIData.sBazaDanychRodzajSQL == "MY"
+                    ? MySqlClientHelperInstall.GetServers()
+                    : SqlClientHelperInstall.GetServers();
+                foreach (string s in serwery)
+                {
+                    this.cmbHost.Items.Add(s);
+                }
+                // If the helper returns no servers, the combo box has no items and this index refers
+                // to nothing; the editable text can still be typed in.
+                this.cmbHost.SelectedIndex = 0;
             }
-            // If the helper returns no servers, the combo box has no items and this index refers
-            // to nothing; the editable text can still be typed in.
-            this.cmbHost.SelectedIndex = 0;
-            WpfWait.StopWait();
+            finally
+            {
+                WpfWait.StopWait();
+            }
         }
 
         private void TitleBar_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -255,7 +261,8 @@ namespace  InstallEngine.Windows
         /// </summary>
         private bool IsWindowsAuthSelected()
         {
-            string sAutentykacja = this.cmbRodzajAutentykacji.Text;
+            // While the selection changes Text still holds the old entry, so the item is read.
+            string sAutentykacja = this.cmbRodzajAutentykacji.SelectedItem as string ?? this.cmbRodzajAutentykacji.Text;
             return sAutentykacja == "Autentykacja Windows" || sAutentykacja == "Windows Authentication" ||
                    sAutentykacja == "Windows-Authentifizierung" || sAutentykacja == "Authentification Windows" ||
                    sAutentykacja == "Autenticación de Windows";

@@ -58,15 +58,14 @@ namespace InstallEngine.Windows
                 this.txtClose.Text = "Cerrar";
             }
 
-            // Only "0" hides the box, but BShowReadMeFile counts it only for "1". With any other
-            // value the box shows yet reads as false.
-            if (clsUIData.sPokazReadMeFile == "0")
+            // The box shows only for "1", the one value BShowReadMeFile counts.
+            if (clsUIData.sPokazReadMeFile != "1")
             {
                 this.cbxPokazPlikReadMe.Visibility = System.Windows.Visibility.Hidden;
             }
 
-            // The autostart box follows the same rule: hidden only for "0", counted only for "1".
-            if (clsUIData.sDodajProgramDoAutostart == "0")
+            // The autostart box follows the same rule: shown and counted only for "1".
+            if (clsUIData.sDodajProgramDoAutostart != "1")
             {
                 this.cbxDodajProgramDoAutostart.Visibility = System.Windows.Visibility.Hidden;
             }
