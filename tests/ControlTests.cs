@@ -77,10 +77,22 @@ public class ControlTests
         Ui.Type(money, "12345,678");
         Assert.Equal("12.345,67", money.Text);
         Assert.Equal(12345.67m, money.DKwota);
+        // Delete takes the separator out of "0,5": the text goes back to what it was just before.
+        money.Text = "";
+        Ui.Type(money, "0,5");
+        money.Select(1, 1);
+        money.SelectedText = "";
+        Assert.Equal("0,5", money.Text);
 
         var measure = new TextBoxMeasure();
         Ui.Paste(measure, "długość 1 234.5 m");
         Assert.Equal("1234,50", measure.Text);
+        measure.Text = "";
+        Ui.Type(measure, "0,5");
+        measure.Select(1, 1);
+        measure.SelectedText = "";
+        Assert.Equal("0,5", measure.Text);
+        Assert.Equal("1.23", TextBoxMeasure.PrepareText("1.2345", 2, '.', true));
     }
 
     [Fact]
@@ -95,6 +107,7 @@ public class ControlTests
         Ui.Type(tel, "0");
         Assert.Equal("102 345 678 9", tel.Text);
         Assert.Equal(2, tel.SelectionStart);
+        Assert.Equal(0, tel.SelectionLength);
     }
 
     [Fact]
@@ -146,12 +159,21 @@ public class ControlTests
         Func<Func<Form, bool>, bool> otwarte = warunek => Application.OpenForms.Cast<Form>().ToArray().Any(warunek);
         FrmWait.StartWait("Proszę czekać");
         Assert.True(Ui.WaitFor(() => otwarte(f => f is FrmWait), 5000));
+        Form frmWait = Application.OpenForms.OfType<FrmWait>().Single();
         FrmWait.StopWait();
 
         FrmWaitProgresSimple.StartWait(null, "Kopiowanie", 4);
         Assert.True(Ui.WaitFor(() => otwarte(f => f is FrmWaitProgresSimple), 5000));
+        Form frmProgres = Application.OpenForms.OfType<FrmWaitProgresSimple>().Single();
         FrmWaitProgresSimple.SetValue(2);
         FrmWaitProgresSimple.StopWait();
         Assert.True(Ui.WaitFor(() => !otwarte(f => f is FrmWait || f is FrmWaitProgresSimple), 5000));
+        // Closed windows are released, their timers with them.
+        Assert.True(Ui.WaitFor(() => frmWait.IsDisposed && frmProgres.IsDisposed, 5000));
+
+        Form frmTime = null;
+        Ui.OnDialog(f => { frmTime = f; Ui.Click(f, "Anuluj"); });
+        FrmWaitProgresTime.StartWait(null, 1);
+        Assert.True(frmTime.IsDisposed);
     }
 }

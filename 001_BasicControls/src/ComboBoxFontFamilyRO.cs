@@ -38,17 +38,20 @@ namespace BasicControls {
 
         protected virtual void OnDrawItem(object sender, DrawItemEventArgs e) {
             try {
+                // The row's background, highlighted when selected, is painted first.
+                e.DrawBackground();
                 // utworzenie czcionki dla danego itema
                 string sItem = Items[e.Index].ToString();
                 // A row index of -1 or a name that cannot form a family throws here, and the catch
-                // leaves that row undrawn.
-                Font fItem = new Font(new FontFamily(sItem), 12, FontStyle.Regular, GraphicsUnit.Pixel);
+                // leaves that row's text undrawn. The font is released after each row.
+                using (FontFamily ffItem = new FontFamily(sItem))
+                using (Font fItem = new Font(ffItem, 12, FontStyle.Regular, GraphicsUnit.Pixel)) {
+                    Brush b = (e.State & DrawItemState.Selected) != 0 ? SystemBrushes.HighlightText : Brushes.Black;
 
-                Brush b = Brushes.Black;
-
-                // rysowanie itema
-                e.Graphics.DrawString(sItem, fItem, b, e.Bounds);
-                
+                    // rysowanie itema
+                    e.Graphics.DrawString(sItem, fItem, b, e.Bounds);
+                }
+                e.DrawFocusRectangle();
             } catch { }
         }
     }

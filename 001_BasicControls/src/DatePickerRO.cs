@@ -33,6 +33,14 @@ namespace BasicControls {
             }
             ctrl.IsHitTestVisible = !bReadOnly; // block all mouse
             ctrl.Focusable = !bReadOnly; // no keyboard focus
+            // The template's own text box takes focus by Tab, so it follows the setting too.
+            if (ctrl.GetTemplateChild("PART_TextBox") is UIElement txt) txt.Focusable = !bReadOnly;
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            if (GetTemplateChild("PART_TextBox") is UIElement txt) txt.Focusable = !ReadOnly;
         }
     }
 }

@@ -14,6 +14,10 @@ namespace BasicControls
 		private TextBox txtTextBox;
 		private bool bReadOnly;
 		private bool bCancelMethod;
+		/// <summary>
+		/// The visibility asked for through Visible; the swap shows one of the two only when true.
+		/// </summary>
+		private bool bVisible = true;
 
 		private System.ComponentModel.IContainer components;
 
@@ -62,6 +66,7 @@ namespace BasicControls
 			}
 			set
 			{
+				bVisible = value;
 				if (bReadOnly)
 					txtTextBox.Visible = value;
 				else
@@ -87,7 +92,7 @@ namespace BasicControls
 			txtTextBox.TabIndex = this.TabIndex;
 			txtTextBox.Parent = this.Parent;
 
-			txtTextBox.Visible = bReadOnly;
+			txtTextBox.Visible = bReadOnly && bVisible;
 
 			TextBoxTextChange();
 		}
@@ -98,7 +103,7 @@ namespace BasicControls
 			// subscribers.
 			bCancelMethod = true;
 			SetTextBox();
-			base.Visible = !bReadOnly;
+			base.Visible = !bReadOnly && bVisible;
 			bCancelMethod = false;
 		}
 
@@ -261,6 +266,9 @@ namespace BasicControls
 			{
 				components.Dispose();
 			}
+			// The overlay text box is not in components.
+			if (disposing)
+				txtTextBox.Dispose();
 			base.Dispose(disposing);
 		}
 

@@ -10,8 +10,10 @@ namespace BasicControls
         {
             this.sFilePath = sFilePath;
             InitializeComponent();
-            // Throws if the file is missing or not a readable image.
-            pbImage.Image = Image.FromFile(sFilePath).Clone() as Image;
+            // Throws if the file is missing or not a readable image. Only the clone is kept, so the
+            // image read from the file is released at once.
+            using (Image imgFile = Image.FromFile(sFilePath))
+                pbImage.Image = imgFile.Clone() as Image;
             this.MouseHover += new EventHandler(NMouseHover);
             this.MouseLeave += new EventHandler(NMouseLeave);
             this.MouseClick += new MouseEventHandler(NMouseClick);

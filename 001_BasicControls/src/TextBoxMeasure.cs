@@ -177,7 +177,8 @@ namespace BasicControls {
             if (sAfter.Length - 1 - sAfter.LastIndexOf(cDecimalsSeparator) > iDecimalPlaces) {
                 // Math.Round rounds midpoints to even, so "2,125" becomes 2,12. The result is
                 // formatted with the current culture.
-                sAfter = Math.Round(TextBoxMeasure.ConvertToDecimal(sAfter), iDecimalPlaces).ToString();
+                // The separator is read and written as a comma, the one ConvertToDecimal keeps.
+                sAfter = Math.Round(TextBoxMeasure.ConvertToDecimal(sAfter.Replace(cDecimalsSeparator, ',')), iDecimalPlaces).ToString().Replace(',', cDecimalsSeparator);
                 bTextChange = true;
             }
             return sAfter;
@@ -233,8 +234,8 @@ namespace BasicControls {
                     }
                 }
             } else {
-                // Blank input always becomes "0" + separator + "00", whatever iDecimalPlaces is.
-                sAfter += "0" + Convert.ToString(cDecimalsSeparator) + "00";
+                // Blank input becomes "0" + separator + iDecimalPlaces zeros.
+                sAfter += "0" + Convert.ToString(cDecimalsSeparator) + new string('0', iDecimalPlaces);
                 bTextChange = true;
             }
             return sAfter;
@@ -285,6 +286,12 @@ namespace BasicControls {
             } else if(!bIgnoreChangeText) {
                 if( !IsMoneyText() ) {
                     SetTextLast();
+                } else {
+                    // Delete, cut and a mouse paste raise no KeyPress, so the snapshot also follows
+                    // every accepted change.
+                    iSelectionStart = this.SelectionStart;
+                    iSelectionLength = this.SelectionLength;
+                    sTextLast = this.Text;
                 }
             }
             base.OnTextChanged(e);
@@ -301,7 +308,7 @@ namespace BasicControls {
         protected override void OnLeave(EventArgs e) {
             if (bAddZeros) {
                 // Validation is suspended while padding. Text is assigned only when AddZeros
-                // changed it, so leaving an empty box fills in "0,00".
+                // changed it, so leaving an empty box fills in "0,00" (with 2 places).
                 bIgnoreChangeText = true;
                 bool bTextChange = false;
                 string sNewValue = AddZeros(Text, cDecimalsSeparator, iDecimalPlaces, ref bTextChange);

@@ -93,7 +93,14 @@ namespace BasicControls
                 if (!IsMoneyText())
                     SetTextLast();
                 else
+                {
                     AddThousandsSeparator();
+                    // Delete, cut and a mouse paste raise no KeyPress, so the snapshot also follows
+                    // every accepted change.
+                    iSelectionStart = this.SelectionStart;
+                    iSelectionLength = this.SelectionLength;
+                    sTextLast = this.Text;
+                }
             }
 
             base.OnTextChanged(e);

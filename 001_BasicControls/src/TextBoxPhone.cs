@@ -141,16 +141,17 @@ namespace BasicControls {
             int iSpacesBefore = 0;
             for (int j = 0; j < this.Text.Length; j++)
                 if (this.Text[j] == ' ') {
-                    iSpaces++;
                     if (j < this.SelectionStart) iSpacesBefore++;
+                    else if (j < this.SelectionStart + this.SelectionLength) iSpaces++;
                 }
 
             // The caret is converted by subtracting the spaces before it, the selection length by
-            // subtracting every space. One is then added back to the caret for each space inserted
-            // before it, and to the length for each space inserted before the end.
+            // subtracting the spaces inside it. One is then added back to the caret for each space
+            // inserted before it, and to the length for each space inserted between selected digits.
             this.iSelectionCurrentStart = this.SelectionStart - iSpacesBefore;
             this.iSelectionCurrentLength = this.SelectionLength - iSpaces;
             int iDigitsBefore = this.iSelectionCurrentStart;
+            int iDigitsSelected = this.iSelectionCurrentLength;
 
             string sText = this.Text.Replace(" ", "");
             string sAfterText = string.Empty;
@@ -160,7 +161,7 @@ namespace BasicControls {
                 if ((i + 1) % 3 == 0 && i < sText.Length - 1) {
                     sAfterText += " ";
                     if (i < iDigitsBefore) this.iSelectionCurrentStart++;
-                    this.iSelectionCurrentLength++;
+                    else if (i < iDigitsBefore + iDigitsSelected - 1) this.iSelectionCurrentLength++;
                 }
             }
             // Keeps the nested OnTextChanged from validating and regrouping the text it is

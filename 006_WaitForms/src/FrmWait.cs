@@ -160,10 +160,15 @@ namespace WaitForms
                 System.Threading.Thread.Sleep(INT_THREAD_NORMAL_SLEEP);
 
                 //Uruchamiamy
-                if (bIsAlive && frmW != null)
+                FrmWait frm;
+                lock (lockObject_1)
                 {
-                    // Blocks the worker until StopWait closes the form.
-                    frmW.ShowDialog();
+                    frm = bIsAlive ? frmW : null;
+                }
+                if (frm != null)
+                {
+                    // Blocks the worker until StopWait closes the form, which is then released.
+                    using (frm) frm.ShowDialog();
                 }
 
             }
@@ -226,6 +231,9 @@ namespace WaitForms
             {
                 components.Dispose();
             }
+            // The timer is not in components; disposing it stops it.
+            if (disposing && tTimer != null)
+                tTimer.Dispose();
             base.Dispose(disposing);
         }
 

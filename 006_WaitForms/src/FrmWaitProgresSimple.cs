@@ -197,11 +197,16 @@ namespace WaitForms
                 System.Threading.Thread.Sleep(INT_THREAD_NORMAL_SLEEP);
 
                 //Uruchamiamy
-                if (bIsAlive && frmW != null)
+                FrmWaitProgresSimple frm;
+                lock (lockObject_1)
+                {
+                    frm = bIsAlive ? frmW : null;
+                }
+                if (frm != null)
                 {
                     // Blocks this worker thread and runs the form's message loop until StopWait
-                    // closes it.
-                    frmW.ShowDialog();
+                    // closes it; the form is then released.
+                    using (frm) frm.ShowDialog();
                 }
 
             }
@@ -257,9 +262,9 @@ namespace WaitForms
         private string GetTimeEx()
         {
             // Average time per step times steps left. 30 s elapsed at step 10 of 40 gives 3 s × 30
-            // = 90 s, and with no step done the divisor is 1. The second value returned is the
-            // clock time of that finish.
-            long finish = (DateTime.Now.Ticks - dStart.Ticks) / (pb_Krok.Value <= 0 ? 1 : pb_Krok.Value) * (pb_Krok.Maximum - pb_Krok.Value);
+            // = 90 s; with no step done there is no average yet, so nothing is left to show. The
+            // second value returned is the clock time of that finish.
+            long finish = pb_Krok.Value <= 0 ? 0 : (DateTime.Now.Ticks - dStart.Ticks) / pb_Krok.Value * (pb_Krok.Maximum - pb_Krok.Value);
 
             return (new DateTime(finish)).ToString("HH:mm:ss") + "   " + DateTime.Now.AddTicks(finish).ToString("HH:mm:ss");
         }
@@ -290,6 +295,9 @@ namespace WaitForms
             {
                 components.Dispose();
             }
+            // The timer is not in components; disposing it stops it.
+            if (disposing && tTimer != null)
+                tTimer.Dispose();
             base.Dispose(disposing);
         }
 

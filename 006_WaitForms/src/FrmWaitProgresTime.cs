@@ -43,8 +43,9 @@ namespace WaitForms
         public static void StartWait(Form parent, string sOpis, int iMinuteWati)
         {
             sFrmOpis = sOpis;
-            frmW = new FrmWaitProgresTime(sFrmOpis, iMinuteWati);
-            frmW.ShowDialog(parent);
+            // Released once closed, which also stops its timer.
+            using (frmW = new FrmWaitProgresTime(sFrmOpis, iMinuteWati))
+                frmW.ShowDialog(parent);
         }
 
 
@@ -127,6 +128,9 @@ namespace WaitForms
             {
                 components.Dispose();
             }
+            // The timer is not in components; disposing it stops it.
+            if (disposing && tTimer != null)
+                tTimer.Dispose();
             base.Dispose(disposing);
         }
 

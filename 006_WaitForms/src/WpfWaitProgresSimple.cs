@@ -16,6 +16,10 @@ namespace WaitForms
     private static             WpfWaitProgresSimple                                 instance;
     private readonly           DispatcherTimer                                      timeTimer = new();
     private readonly           DateTime                                             dStart    = DateTime.Now;
+    /// <summary>
+    /// When the current bar began counting: the window's opening, or the start of the newest stage.
+    /// </summary>
+    private                    DateTime                                             dEtaStart = DateTime.Now;
     private readonly           string                                               sJezyk;
     /// <summary>
     /// Static and shared by all calls. One entry is pushed per StartStage and the newest is popped
@@ -117,6 +121,8 @@ namespace WaitForms
           state.sOpis    = instance.labOpis.Text;
           state.dMaximum = instance.pbKrok.Maximum;
           state.dValue   = instance.pbKrok.Value;
+          state.dEtaStart = instance.dEtaStart;
+          instance.dEtaStart = DateTime.Now;
 
           if (!string.IsNullOrEmpty(sOpis))
             instance.labOpis.Text = sOpis;
@@ -152,6 +158,7 @@ namespace WaitForms
         // Przywróć stan paska "OCZU" - nadal działa dalej.
         instance.labOpis.Text   = state.sOpis;
         instance.pbKrok.Maximum = state.dMaximum;
+        instance.dEtaStart      = state.dEtaStart;
         instance.SetValueInternal((int)state.dValue);
       });
 
@@ -176,7 +183,17 @@ namespace WaitForms
         DragMove();
     }
 
-    private void SetValueInternal(int iValue)
+    // A window closed directly, not by StopWait, also stops its timer and frees the place for the
+    // next StartWait.
+    protected override void OnClosed(EventArgs e)
+    {
+      timeTimer.Stop();
+      if (instance == this)
+        instance = null;
+      base.OnClosed(e);
+    }
+
+        private void SetValueInternal(int iValue)
     {
       pbKrok.Value  = iValue;
       // For example, 3 of 8 shows "3/8   37%".
@@ -209,9 +226,10 @@ namespace WaitForms
       if (iValue <= 0 || iMaximum <= 0)
         return "";
 
-      // Average time per step times the steps left. For example, 40 s elapsed at 10 of 50 gives 4
-      // s * 40 = 160 s. A value above Maximum gives a negative result, which is clamped to zero.
-      long lRemainingTicks = (DateTime.Now.Ticks - dStart.Ticks) / iValue * (iMaximum - iValue);
+      // Average time per step times the steps left, timed from the start of the current bar. For
+      // example, 40 s elapsed at 10 of 50 gives 4 s * 40 = 160 s. A value above Maximum gives a
+      // negative result, which is clamped to zero.
+      long lRemainingTicks = (DateTime.Now.Ticks - dEtaStart.Ticks) / iValue * (iMaximum - iValue);
       var  tsRemaining     = TimeSpan.FromTicks(Math.Max(0, lRemainingTicks));
 
       string sRemaining;
@@ -261,6 +279,7 @@ namespace WaitForms
       public string sOpis;
       public double dMaximum;
       public double dValue;
+      public DateTime dEtaStart;
     }
   }
 }

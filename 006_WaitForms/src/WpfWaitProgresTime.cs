@@ -94,5 +94,12 @@ namespace WaitForms
       DialogResult = false;
       Close();
     }
+
+    // However the window is closed, the countdown ends with it.
+    protected override void OnClosed(EventArgs e)
+    {
+      countdownTimer.Stop();
+      base.OnClosed(e);
+    }
   }
 }
