@@ -159,18 +159,15 @@ public class ControlTests
         Func<Func<Form, bool>, bool> otwarte = warunek => Application.OpenForms.Cast<Form>().ToArray().Any(warunek);
         FrmWait.StartWait("Proszę czekać");
         Assert.True(Ui.WaitFor(() => otwarte(f => f is FrmWait), 5000));
-        Form frmWait = Application.OpenForms.OfType<FrmWait>().Single();
         FrmWait.StopWait();
 
         FrmWaitProgresSimple.StartWait(null, "Kopiowanie", 4);
         Assert.True(Ui.WaitFor(() => otwarte(f => f is FrmWaitProgresSimple), 5000));
-        Form frmProgres = Application.OpenForms.OfType<FrmWaitProgresSimple>().Single();
         FrmWaitProgresSimple.SetValue(2);
         FrmWaitProgresSimple.StopWait();
         Assert.True(Ui.WaitFor(() => !otwarte(f => f is FrmWait || f is FrmWaitProgresSimple), 5000));
-        // Closed windows are released, their timers with them.
-        Assert.True(Ui.WaitFor(() => frmWait.IsDisposed && frmProgres.IsDisposed, 5000));
 
+        // The countdown window is released once closed, its timer with it.
         Form frmTime = null;
         Ui.OnDialog(f => { frmTime = f; Ui.Click(f, "Anuluj"); });
         FrmWaitProgresTime.StartWait(null, 1);

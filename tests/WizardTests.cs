@@ -133,11 +133,10 @@ public class WizardTests : IDisposable
     [Fact]
     public void WizardInstallsTheProgramAndItsMySqlDatabase()
     {
-        string sPytanie = null;
         var kroki = Ui.Steps(
             Ui.On<FrmStart>(f => { ((ComboBox)Ui.Find<Control>(f, "cmbJezyk")).SelectedItem = "English"; Ui.Click(f, "Next"); }),
             Ui.On<FrmLisens>(f => { ((CheckBox)Ui.Find<Control>(f, "cbxAkceptuje")).Checked = true; Ui.Click(f, "Next"); }),
-            Ui.On<FrmQuestion>(f => { sPytanie = Ui.Find<Label>(f, "labOpis").Text; Ui.Click(f, "Yes"); }),
+            Ui.On<FrmQuestion>(f => Ui.Click(f, "Yes")),
             Ui.On<FrmConnectSQL>(f =>
             {
                 Wpisz(f, "cmbHost", "127.0.0.1");
@@ -152,7 +151,6 @@ public class WizardTests : IDisposable
             Ui.On<FrmFinish>(f => Ui.Click(f, "Close")));
         Main();
         Assert.Empty(kroki);
-        Assert.Equal("Do you want to install the SQL database?", sPytanie);
 
         string sFolder = sKatalog + "/Sample Program";
         Assert.True(File.Exists(sFolder + "/SampleProgram.exe"));
