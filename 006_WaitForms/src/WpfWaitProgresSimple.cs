@@ -193,7 +193,7 @@ namespace WaitForms
       base.OnClosed(e);
     }
 
-        private void SetValueInternal(int iValue)
+    private void SetValueInternal(int iValue)
     {
       pbKrok.Value  = iValue;
       // For example, 3 of 8 shows "3/8   37%".

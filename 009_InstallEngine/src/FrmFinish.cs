@@ -54,7 +54,7 @@ public class FrmFinish : FrmError
             cbxDodajProgramDoAutostart.Text = "Agregue el programa al autoarranque.";
         }
 
-        // Only "0" hides a box, but the properties count it only for "1".
+        // A box shows only for "1", the one value its property counts.
         cbxPokazPlikReadMe.Visible = clsUIData.sPokazReadMeFile == "1";
         cbxDodajProgramDoAutostart.Visible = clsUIData.sDodajProgramDoAutostart == "1";
     }
