@@ -24,7 +24,7 @@ namespace BasicControls
 			InitializeComponent();
 
 			pnlBasic = new BasicPanel();
-			SetTextBox();
+			SetPanel();
 		}
 
 		public CheckBoxRO(System.ComponentModel.IContainer container)
@@ -34,7 +34,7 @@ namespace BasicControls
 			container.Add(this);
 
 			pnlBasic = new BasicPanel();
-			SetTextBox();
+			SetPanel();
 		}
 
 		public bool ReadOnly
@@ -75,7 +75,7 @@ namespace BasicControls
 		/// Parent is null when this runs from the constructor. OnParentChanged attaches the panel
 		/// later.
 		/// </summary>
-		private void SetTextBox()
+		private void SetPanel()
 		{
 			pnlBasic.Location = this.Location;
 			pnlBasic.Size = this.Size;
@@ -104,7 +104,7 @@ namespace BasicControls
 			// This flag makes every override skip base, so hiding or showing the check box fires
 			// no events to subscribers.
 			bCancelMethod = true;
-			SetTextBox();
+			SetPanel();
 			base.Visible = !bReadOnly;
 			bCancelMethod = false;
 		}

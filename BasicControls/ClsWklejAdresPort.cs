@@ -37,17 +37,17 @@ public static class ClsWklejAdresPort
         sPort = null;
         if (string.IsNullOrWhiteSpace(sTekst))
             return false;
-        Match _mDopasowano = RGX_ADRES_PORT.Match(sTekst.Trim());
-        if (!_mDopasowano.Success)
+        Match mDopasowano = RGX_ADRES_PORT.Match(sTekst.Trim());
+        if (!mDopasowano.Success)
             return false;
         // The pattern allows up to five digits, so "0" or "99999" still match; this check keeps
         // only 1–65535.
-        if (!int.TryParse(_mDopasowano.Groups["port"].Value, out int _iPort) || _iPort is < 1 or > 65_535)
+        if (!int.TryParse(mDopasowano.Groups["port"].Value, out int iPort) || iPort is < 1 or > 65_535)
             return false;
         // Only an IPv6 host carries brackets, so "[::1]" becomes "::1".
-        sHost = _mDopasowano.Groups["host"].Value.Trim('[', ']');
+        sHost = mDopasowano.Groups["host"].Value.Trim('[', ']');
         // Reformatting the parsed number drops leading zeros, e.g. "08080" becomes "8080".
-        sPort = _iPort.ToString();
+        sPort = iPort.ToString();
         return true;
     }
 
@@ -62,13 +62,13 @@ public static class ClsWklejAdresPort
         {
             // The handler sees every command run on the box, not only Paste. Text that is not
             // host:port falls through to the normal paste.
-            if (!ReferenceEquals(e.Command, ApplicationCommands.Paste) || !Rozdziel(Schowek(), out string _sH, out string _sP))
+            if (!ReferenceEquals(e.Command, ApplicationCommands.Paste) || !Rozdziel(Schowek(), out string sHost, out string sPort))
                 return;
             // Tekst pola zastępowany w całości, kursor na koniec — zwykłe Paste wstawiłoby
             // wklejkę pod kursor, do środka istniejącego tekstu.
-            txtAdres.Text = _sH;
-            txtAdres.CaretIndex = _sH.Length;
-            txtPort.Text = _sP;
+            txtAdres.Text = sHost;
+            txtAdres.CaretIndex = sHost.Length;
+            txtPort.Text = sPort;
             // Stops the default paste, which would otherwise insert the clipboard text over the
             // values just set.
             e.Handled = true;
@@ -76,11 +76,11 @@ public static class ClsWklejAdresPort
         // Wklejenie adresu w pole portu wstawia tylko port.
         CommandManager.AddPreviewExecutedHandler(txtPort, (sender, e) =>
         {
-            if (!ReferenceEquals(e.Command, ApplicationCommands.Paste) || !Rozdziel(Schowek(), out string _sH, out string _sP))
+            if (!ReferenceEquals(e.Command, ApplicationCommands.Paste) || !Rozdziel(Schowek(), out _, out string sPort))
                 return;
             // The host part is dropped and the address box is left as it was.
-            txtPort.Text = _sP;
-            txtPort.CaretIndex = _sP.Length;
+            txtPort.Text = sPort;
+            txtPort.CaretIndex = sPort.Length;
             e.Handled = true;
         });
     }

@@ -109,13 +109,13 @@ namespace BasicControls
 
 		private void TextBoxTextChange()
 		{
-			bool bCat = true;
+			bool bShowValue = true;
 
 			// With ShowCheckBox on and the box unchecked, the text box is left empty.
 			if (this.ShowCheckBox && !this.Checked)
-				bCat = false;
+				bShowValue = false;
 
-			if (bCat)
+			if (bShowValue)
 			{
 				// A custom format containing ':' shows "yyyy-MM-dd HH:mm:ss" on a 24-hour clock.
 				// Any other format shows "yyyy-MM-dd", ignoring the picker's own format.

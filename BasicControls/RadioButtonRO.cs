@@ -24,7 +24,7 @@ namespace BasicControls
 			InitializeComponent();
 
 			pnlBasic = new BasicPanel();
-			SetTextBox();
+			SetPanel();
 		}
 
 		public RadioButtonRO(System.ComponentModel.IContainer container)
@@ -34,7 +34,7 @@ namespace BasicControls
 			container.Add(this);
 
 			pnlBasic = new BasicPanel();
-			SetTextBox();
+			SetPanel();
 		}
 
 		public bool ReadOnly
@@ -75,7 +75,7 @@ namespace BasicControls
 		/// Also runs from the constructor while Parent is still null. The panel gets its parent
 		/// later in OnParentChanged.
 		/// </summary>
-		private void SetTextBox()
+		private void SetPanel()
 		{
 			pnlBasic.Location = this.Location;
 			pnlBasic.Size = this.Size;
@@ -104,7 +104,7 @@ namespace BasicControls
 			// While this flag is set, every overridden handler returns without calling base, so
 			// the swap raises no VisibleChanged to subscribers.
 			bCancelMethod = true;
-			SetTextBox();
+			SetPanel();
 			base.Visible = !bReadOnly;
 			bCancelMethod = false;
 		}

@@ -23,18 +23,18 @@ public static class ReadOnlyLook
 		if (element == null) return;
 
 		// Zapamiętana przeźroczystość sprzed przygaszenia
-		double LocAlphaPrzed = (double)element.GetValue(OpacityPrzedProperty);
+		double dOpacityPrzed = (double)element.GetValue(OpacityPrzedProperty);
 		if (bReadOnly)
 		{
 			// Tylko pierwsze przejście w readonly zapamiętuje pierwotną wartość; kolejne jej nie nadpisują.
-			if (double.IsNaN(LocAlphaPrzed)) element.SetValue(OpacityPrzedProperty, element.Opacity);
+			if (double.IsNaN(dOpacityPrzed)) element.SetValue(OpacityPrzedProperty, element.Opacity);
 			element.Opacity = OPACITY_READ_ONLY;
 		}
-		else if (!double.IsNaN(LocAlphaPrzed))
+		else if (!double.IsNaN(dOpacityPrzed))
 		{
 			// Reached only after a dim; calling with false on an element never dimmed leaves its
 			// Opacity alone. Example: 1.0 dimmed to 0.4 comes back to 1.0.
-			element.Opacity = LocAlphaPrzed;
+			element.Opacity = dOpacityPrzed;
 			// Clearing returns the property to NaN, so the next dim saves the element's Opacity at
 			// that moment.
 			element.ClearValue(OpacityPrzedProperty);

@@ -7,8 +7,8 @@ namespace BasicControls
     {
         EventHandler searchEH;
         DateTime dtLastKeyTime = DateTime.Now;
-        const int I_LITTER = 3;
-        const int I_INTERVAT = 700;
+        const int I_MIN_LETTERS = 3;
+        const int I_INTERVAL = 700;
         string sSearchText = string.Empty;
         bool bIsTimer, bSearchEmpty = true, bIsClear = false;
         object olock = new object();
@@ -35,7 +35,7 @@ namespace BasicControls
             lock (olock)
             {
                 bIsTimer = false;
-                timer.Interval = I_INTERVAT;
+                timer.Interval = I_INTERVAL;
                 timer.Tick += new EventHandler(Timer_Tick);
             }
         }
@@ -48,7 +48,7 @@ namespace BasicControls
             if (bIsClear) return;
             // "ab" gives an empty search and "abc" gives "abc"; the timer starts either way, so
             // emptying is reported too.
-            if (txtSzukaj.Text.Length >= I_LITTER)
+            if (txtSzukaj.Text.Length >= I_MIN_LETTERS)
             {
                 sSearchText = txtSzukaj.Text;
             }
@@ -90,7 +90,7 @@ namespace BasicControls
         }
         private void Timer_Tick(object sender, EventArgs e)
         {
-            if (dtLastKeyTime > DateTime.Now.AddMilliseconds(-I_INTERVAT)) return;
+            if (dtLastKeyTime > DateTime.Now.AddMilliseconds(-I_INTERVAL)) return;
             if (searchEH != null)
             {
                 searchEH.Invoke(sender, e);
@@ -130,8 +130,8 @@ namespace BasicControls
         {
             get
             {
-                if (dtLastKeyTime > DateTime.Now.AddMilliseconds(-I_INTERVAT)) return false;
-                if (sSearchText.Length >= I_LITTER)
+                if (dtLastKeyTime > DateTime.Now.AddMilliseconds(-I_INTERVAL)) return false;
+                if (sSearchText.Length >= I_MIN_LETTERS)
                 {
                     if (bSearchEmpty)
                         bSearchEmpty = false;

@@ -29,7 +29,6 @@ namespace BasicControls
         public void Unselect()
         {
             this.BackColor = Color.White;
-            this.BackColor = Color.White;
         }
 
         void NMouseHover(object sender, EventArgs e)
@@ -37,7 +36,6 @@ namespace BasicControls
             // The selected tile keeps its dark color while hovered.
             if (sSelectedFilePath != sFilePath)
             {
-                this.BackColor = Color.LightSkyBlue;
                 this.BackColor = Color.LightSkyBlue;
             }
         }
@@ -47,14 +45,12 @@ namespace BasicControls
             if (sSelectedFilePath != sFilePath)
             {
                 this.BackColor = Color.White;
-                this.BackColor = Color.White;
             }
         }
 
         void NMouseClick(object sender, EventArgs e)
         {
             if (sSelectedFilePath != sFilePath) if (sLastControl != null) sLastControl.Unselect();
-            this.BackColor = Color.DarkBlue;
             this.BackColor = Color.DarkBlue;
             sSelectedFilePath = sFilePath;
             // EventHandlerSelect must be set before any tile is clicked.

@@ -45,7 +45,7 @@ namespace BasicControls {
         /// <summary>
         /// przygotowanie textu klasy do obiektów textbox, albo stringu
         /// </summary>
-        /// <param name="sText">text który ma byæ przetwarzany</param>
+        /// <param name="sText">text który ma być przetwarzany</param>
         /// <returns>przetworzony tekst</returns>
         public static string PrepareText(string sText, int iDecimalPlaces, char cDecimalsSeparator, bool bAddZeros) {
             if (string.IsNullOrEmpty(sText)) return string.Empty;
@@ -66,8 +66,8 @@ namespace BasicControls {
         /// <summary>
         /// zamiana wartosci na wartosc dla SQL
         /// </summary>
-        /// <param name="sValue">wartoœæ wejœciowa</param>
-        /// <returns>bez separatorów i zmieniony znak dziesiêtny (np. , na .)</returns>
+        /// <param name="sValue">wartość wejściowa</param>
+        /// <returns>bez separatorów i zmieniony znak dziesiętny (np. , na .)</returns>
         public static string ChangeDecimalToSQL(string sValue) {
             // Spaces and every '.' are removed before ',' becomes '.', so input must use ',' as
             // its decimal mark: "1.234,5" gives "1234.5".
@@ -78,15 +78,15 @@ namespace BasicControls {
         /// <summary>
         /// zamiana wartosci SQL na wartosc Decimal
         /// </summary>
-        /// <param name="sValue">wartoœæ wejœciowa</param>
-        /// <returns>wartoœæ wstawiona w decimal</returns>
+        /// <param name="sValue">wartość wejściowa</param>
+        /// <returns>wartość wstawiona w decimal</returns>
         public static string ChangeSQLToDecimal(string sValue) {
             if (string.IsNullOrWhiteSpace(sValue)) return sValue;
             return sValue.Replace(".", ",");
         }
 
         /// <summary>
-        /// wymazuje z wartoœci Value znaki '.'
+        /// wymazuje z wartości Value znaki '.'
         /// </summary>
         public static string ChangeValueToDecimal(string sValue) {
             if (string.IsNullOrWhiteSpace(sValue)) return sValue;
@@ -120,13 +120,13 @@ namespace BasicControls {
         }
 
         /// <summary>
-        /// metoda zaokr¹glenia i dodaje odpowiednie separatory i zera
+        /// metoda zaokrąglenia i dodaje odpowiednie separatory i zera
         /// </summary>
-        /// <param name="sValue">zaokr¹glenie wartoœci</param>
+        /// <param name="sValue">zaokrąglenie wartości</param>
         /// <param name="cDecimalsSeparator">rodzaj separatory</param>
-        /// <param name="iDecimalPlaces">iloœæ miejsc po przecinku</param>
-        /// <param name="bAddZeros">czy chcemy aby zera na koñcu siê dodawa³y?</param>
-        /// <param name="bTextChange">zwraca czy nast¹pi³a jakaœ zamiana w Text?</param>
+        /// <param name="iDecimalPlaces">ilość miejsc po przecinku</param>
+        /// <param name="bAddZeros">czy chcemy aby zera na końcu się dodawały?</param>
+        /// <param name="bTextChange">zwraca czy nastąpiła jakaś zamiana w Text?</param>
         /// <returns>zmieniony tekst</returns>
         public static string AddSeparator(string sValue, char cDecimalsSeparator, int iDecimalPlaces, bool bAddZeros, ref bool bTextChange) {
             // Rounds only when there are more decimals than allowed, then optionally pads with
@@ -162,12 +162,12 @@ namespace BasicControls {
         }
 
         /// <summary>
-        /// Zaokr¹gla ci¹g znaków
+        /// Zaokrągla ciąg znaków
         /// </summary>
-        /// <param name="sValue">Ci¹g znaków do przetworzenia w formacie decimal</param>
-        /// <param name="iDecimalPlaces">iloœæ miejsc po przecinku</param>
-        /// <param name="bTextChange">czy nast¹pi³a zmiana?</param>
-        /// <returns>przetworzony ci¹g w wartoœci decimal</returns>
+        /// <param name="sValue">Ciąg znaków do przetworzenia w formacie decimal</param>
+        /// <param name="iDecimalPlaces">ilość miejsc po przecinku</param>
+        /// <param name="bTextChange">czy nastąpiła zmiana?</param>
+        /// <returns>przetworzony ciąg w wartości decimal</returns>
         public static string Round(string sValue, char cDecimalsSeparator, int iDecimalPlaces, ref bool bTextChange) {
             bTextChange = false;
             string sAfter = sValue;
@@ -213,10 +213,10 @@ namespace BasicControls {
         /// <summary>
         /// dodaje separator i zera do wpisanych liczb
         /// </summary>
-        /// <param name="sValue">Ci¹g znaków do przetworzenia w formacie decimal</param>
-        /// <param name="iDecimalPlaces">iloœæ miejsc po przecinku</param>
-        /// <param name="bTextChange">czy nast¹pi³a zmiana?</param>
-        /// <returns>przetworzony ci¹g w wartoœci decimal</returns>
+        /// <param name="sValue">Ciąg znaków do przetworzenia w formacie decimal</param>
+        /// <param name="iDecimalPlaces">ilość miejsc po przecinku</param>
+        /// <param name="bTextChange">czy nastąpiła zmiana?</param>
+        /// <returns>przetworzony ciąg w wartości decimal</returns>
         private static string AddZeros(string sValue, char cDecimalsSeparator, int iDecimalPlaces, ref bool bTextChange) {
             // "5" with ',' and 2 places becomes "5," and then "5,00". bTextChange is set if either
             // the separator or a zero was added.
@@ -356,23 +356,23 @@ namespace BasicControls {
         }
         #endregion
 
-        #region Abpropriates
+        #region Properties
         /// <summary>
-        /// Iloœæ miejsce po przecinku, domyœlnie 2
+        /// Ilość miejsce po przecinku, domyślnie 2
         /// </summary>
         public int DecimalPlaces {
             get { return this.iDecimalPlaces; }
             set { this.iDecimalPlaces = value; }
         }
         /// <summary>
-        /// Rodzaj znaku zastêpuj¹cego przecinek, domyœlnie ','
+        /// Rodzaj znaku zastępującego przecinek, domyślnie ','
         /// </summary>
         public char DecimalsSeparator {
             get { return this.cDecimalsSeparator; }
             set { this.cDecimalsSeparator = value; }
         }
         /// <summary>
-        /// Zwraca iloœæ w typie decimal
+        /// Zwraca ilość w typie decimal
         /// </summary>
         public decimal Ilosc {
             get {
@@ -383,7 +383,7 @@ namespace BasicControls {
             }
         }
         /// <summary>
-        /// Czy dodaje zera w ko¹cu liczby po przecinku, domyœlnie 'true'
+        /// Czy dodaje zera w końcu liczby po przecinku, domyślnie 'true'
         /// </summary>
         public bool BAddZeros {
             get { return this.bAddZeros; }

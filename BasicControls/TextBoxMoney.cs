@@ -133,10 +133,10 @@ namespace BasicControls
                 this.Text = string.Empty;
 
             bool bResult = false;
-            string SResult = BasicConversions.MoneyConversions.AddZeros(this.Text, iDecimalPlaces, ref bResult);
+            string sResult = BasicConversions.MoneyConversions.AddZeros(this.Text, iDecimalPlaces, ref bResult);
 
             if (bResult)
-                this.Text = SResult;
+                this.Text = sResult;
 
             bIgnoreChangeText = false;
             #endregion
@@ -156,8 +156,8 @@ namespace BasicControls
             // checked.
             string sCheckVal = this.Text.Replace(Convert.ToString(BasicConversions.ClsCulture.CThousandsSeparator), string.Empty);
 
-            decimal iResult;
-            if (!decimal.TryParse(sCheckVal, out iResult))
+            decimal dResult;
+            if (!decimal.TryParse(sCheckVal, out dResult))
                 return false;
 
             // With 2 decimal places, three digits after the decimal separator fail.

@@ -56,9 +56,7 @@ namespace BasicControls {
             MatchCollection matches = Regex.Matches(Regex.Replace(sText, @"\s+", ""), sPattern);
             if (matches.Count < 1) return string.Empty;
             int iPercent = 0;
-            if (int.TryParse(matches[0].Value, out iPercent))
-                iPercent = int.Parse(matches[0].Value);
-            else
+            if (!int.TryParse(matches[0].Value, out iPercent))
                 return string.Empty;
             if (!bMoreThen100) {
                 if (iPercent > 100) return string.Empty;
@@ -171,7 +169,7 @@ namespace BasicControls {
         }
         
         /// <summary>
-        /// zwraca wartoœæ procentow¹
+        /// zwraca wartość procentową
         /// </summary>
         public int Procent {
             get {
@@ -181,14 +179,14 @@ namespace BasicControls {
             }
         }
         /// <summary>
-        /// Pozwala procentowi przekroczyæ 100%
+        /// Pozwala procentowi przekroczyć 100%
         /// </summary>
         public bool MoreThen100 {
             get { return bMoreThen100; }
             set { bMoreThen100 = value; }
         }
         /// <summary>
-        /// Mozliwoœæ uzyskania ujemneg procentu
+        /// Mozliwość uzyskania ujemneg procentu
         /// </summary>
         public bool MinusEnebled
         {

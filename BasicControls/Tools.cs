@@ -1,8 +1,5 @@
 namespace BasicControls
 {
-    /// <summary>
-    /// Neither TextBoxMoney nor TextBoxNumeric refers to these values.
-    /// </summary>
     public enum StringMatchingMethod
     {
         /// <summary>Matches by whole words contained in StringCollection (do not use wildcards).</summary>
@@ -15,9 +12,6 @@ namespace BasicControls
         UseRegexs
     }
 
-    /// <summary>
-    /// No member of the text boxes in these files uses this enum.
-    /// </summary>
     public enum LineNumberStyle
     {
         None,
