@@ -11,10 +11,10 @@ namespace BasicForms
 	/// </summary>
 	internal sealed class CenterDialogHelper : IDisposable
 	{
+		private const uint MONITOR_DEFAULTTONEAREST = 0x00000002;
 		/// <summary>
 		/// Flags for SetWindowPos: keep the current size, keep the Z order and do not take focus.
 		/// </summary>
-		private const uint MONITOR_DEFAULTTONEAREST = 0x00000002;
 		private const uint SWP_NOSIZE = 0x0001;
 		private const uint SWP_NOZORDER = 0x0004;
 		private const uint SWP_NOACTIVATE = 0x0010;

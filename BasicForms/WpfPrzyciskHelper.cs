@@ -48,9 +48,9 @@ public static class WpfPrzyciskHelper
         if (btn is null)
             return "";
         // For non-string content, this returns the object's ToString result.
-        if (btn.Content is not Panel)
+        if (btn.Content is not Panel oPanel)
             return btn.Content?.ToString() ?? "";
-        foreach (UIElement oElement in ((Panel)btn.Content).Children)
+        foreach (UIElement oElement in oPanel.Children)
         {
             if (oElement is TextBlock oTekst)
                 return oTekst.Text;
