@@ -10,9 +10,7 @@ namespace CryptoLib
             if (data == null) return null;
             try
             {
-                byte[] encData_byte = new byte[data.Length];
-                string encodedData = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(data));
-                return encodedData;
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(data));
             }
             catch (Exception ex)
             {
@@ -25,15 +23,14 @@ namespace CryptoLib
             if (data == null) return null;
             try
             {
-                System.Text.UTF8Encoding encoder = new System.Text.UTF8Encoding();
-                System.Text.Decoder utf8Decode = encoder.GetDecoder();
+                UTF8Encoding encoder = new UTF8Encoding();
+                Decoder utf8Decode = encoder.GetDecoder();
 
                 byte[] todecode_byte = Convert.FromBase64String(data);
                 int charCount = utf8Decode.GetCharCount(todecode_byte, 0, todecode_byte.Length);
                 char[] decoded_char = new char[charCount];
                 utf8Decode.GetChars(todecode_byte, 0, todecode_byte.Length, decoded_char, 0);
-                string result = new String(decoded_char);
-                return result;
+                return new String(decoded_char);
             }
             catch (Exception ex)
             {
