@@ -68,10 +68,10 @@ namespace DBMyHelperInstall
             // default.
             csb["charset"] = "utf8";
 
-            var liStringConnection = csb.ConnectionString;
+            var sConnectionString = csb.ConnectionString;
 
             DbConnection vDbConnection = GetFactory().CreateConnection();
-            vDbConnection.ConnectionString = liStringConnection;
+            vDbConnection.ConnectionString = sConnectionString;
 
             try
             {
@@ -85,14 +85,14 @@ namespace DBMyHelperInstall
             // The connection replaced here is closed first, so a repeated Login leaves none open.
             if (DbConnection_Proc != null)
                 DbConnection_Proc.Close();
-            DbConnectionString_Proc = liStringConnection;
+            DbConnectionString_Proc = sConnectionString;
             DbConnection_Proc = vDbConnection;
             return true;
         }
 
         public bool Login(string host, string port, string dataBase, string user, string password)
         {
-            return Login(host, port, dataBase, user, password, ref dbConnection, ref dbConnectionString); ;
+            return Login(host, port, dataBase, user, password, ref dbConnection, ref dbConnectionString);
         }
         /// <summary>
         /// The built connection string goes to a local and is dropped; only the connection reaches
@@ -109,7 +109,7 @@ namespace DBMyHelperInstall
         /// </summary>
         public bool Login(string host, string port, string dataBase)
         {
-            return Login(host,port, dataBase, null, null, ref dbConnection, ref dbConnectionString); ;
+            return Login(host,port, dataBase, null, null, ref dbConnection, ref dbConnectionString);
         }
 
         #region Transactions
@@ -199,7 +199,6 @@ namespace DBMyHelperInstall
                 // The result is ignored; if reopening fails, the command itself throws and the
                 // catch returns false.
                 EnableOpenConection();
-                var vProvadiderFactory = GetFactory();
                 using (DbCommand cmd = dbConnection.CreateCommand())
                 {
                     cmd.CommandType = CommandType.Text;
@@ -233,7 +232,6 @@ namespace DBMyHelperInstall
             try
             {
                 EnableOpenConection();
-                var vProvadiderFactory = GetFactory();
                 using (DbCommand cmd = dbConnection.CreateCommand())
                 {
                     cmd.CommandType = CommandType.Text;
