@@ -1,5 +1,3 @@
-using Microsoft.Win32;
-
 namespace IUDoom
 {
     /// <summary>
@@ -9,7 +7,7 @@ namespace IUDoom
     public class ClsUIData
     {
         public string sNazwaProgramu;
-        public string sNazwaPilkuEXE;
+        public string sNazwaPlikuEXE;
         public string sNazwaZip;
         public string sHasloZip;
         public string sFolderWMenuStart;
@@ -20,7 +18,7 @@ namespace IUDoom
         public string sPokazReadMeFile;
         /// <summary>
         /// These on/off options are strings, not bools; only bTworzBazeDanych and
-        /// bZainstaklowacBazeSQL are typed bool.
+        /// bZainstalowacBazeSQL are typed bool.
         /// </summary>
         public string sJezykPolski;
         public string sJezykAngielski;
@@ -28,7 +26,7 @@ namespace IUDoom
         public string sJezykFrancuski;
         public string sJezykHiszpanski;
         public string sJestBazaDanychSQL;
-        public string sDomyslanaBazaDanychSQL;
+        public string sDomyslnaBazaDanychSQL;
         public string sLoginProgramuSQL;
         public string sHasloProgramuSQL;
         public string sLoginAdministratoraProgramu;
@@ -36,7 +34,7 @@ namespace IUDoom
         public string sHasloAdministratoraProgramu;
         public string sHostSQL;
         public bool bTworzBazeDanych;
-        public bool bZainstaklowacBazeSQL;
+        public bool bZainstalowacBazeSQL;
         public string sDodajProgramDoAutostart;
         public string sJestFolderZeSpakowanymiKatalogami;
         public string sNazwaFolderZeSpakowanymiKatalogami;

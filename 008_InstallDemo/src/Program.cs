@@ -128,9 +128,9 @@ namespace InstallDemo
                 else if (sJezyk == "HI") sNazwaPlikuReadMe = "LeaEsto.txt";
 
                 // Paths are built by joining FF.SPath and the file name with a single backslash.
-                if (FEND.BAutostart) ClsInstall.AddApplicationToStartup(clsUIData.sNazwaProgramu, FF.SPath + "\\" + clsUIData.sNazwaPilkuEXE);
+                if (FEND.BAutostart) ClsInstall.AddApplicationToStartup(clsUIData.sNazwaProgramu, FF.SPath + "\\" + clsUIData.sNazwaPlikuEXE);
                 if (FEND.BShowReadMeFile)  ClsInstall.ShowReadMeFile(FF.SPath + "\\" + sNazwaPlikuReadMe);
-                if (FEND.BRanProgram)  ClsInstall.RunProgram(FF.SPath + "\\" + clsUIData.sNazwaPilkuEXE);
+                if (FEND.BRanProgram)  ClsInstall.RunProgram(FF.SPath + "\\" + clsUIData.sNazwaPlikuEXE);
             }
             else ExitProgram(sJezyk , clsUIData);
         } // Main()
@@ -185,7 +185,7 @@ namespace InstallDemo
                 try
                 {
                     clsUIData.sNazwaProgramu =  CryptoLib.CryptoAES.DecodeAES(sPamiecKonfiguracji[0], Program.KEY_AES);
-                    clsUIData.sNazwaPilkuEXE = CryptoLib.CryptoAES.DecodeAES(sPamiecKonfiguracji[1], Program.KEY_AES);
+                    clsUIData.sNazwaPlikuEXE = CryptoLib.CryptoAES.DecodeAES(sPamiecKonfiguracji[1], Program.KEY_AES);
                     clsUIData.sNazwaZip = CryptoLib.CryptoAES.DecodeAES(sPamiecKonfiguracji[2], Program.KEY_AES);
                     clsUIData.sHasloZip = CryptoLib.CryptoAES.DecodeAES(sPamiecKonfiguracji[3], Program.KEY_AES);
                     clsUIData.sFolderWMenuStart = CryptoLib.CryptoAES.DecodeAES(sPamiecKonfiguracji[4], Program.KEY_AES);
@@ -197,7 +197,7 @@ namespace InstallDemo
                     clsUIData.sJezykPolski = CryptoLib.CryptoAES.DecodeAES(sPamiecKonfiguracji[12], Program.KEY_AES);
                     clsUIData.sJezykAngielski = CryptoLib.CryptoAES.DecodeAES(sPamiecKonfiguracji[13], Program.KEY_AES);
                     clsUIData.sJestBazaDanychSQL = CryptoLib.CryptoAES.DecodeAES(sPamiecKonfiguracji[14], Program.KEY_AES); 
-                    clsUIData.sDomyslanaBazaDanychSQL = CryptoLib.CryptoAES.DecodeAES(sPamiecKonfiguracji[15], Program.KEY_AES);
+                    clsUIData.sDomyslnaBazaDanychSQL = CryptoLib.CryptoAES.DecodeAES(sPamiecKonfiguracji[15], Program.KEY_AES);
                     clsUIData.sLoginProgramuSQL =  CryptoLib.CryptoAES.DecodeAES(sPamiecKonfiguracji[16], Program.KEY_AES);
                     clsUIData.sHasloProgramuSQL =  CryptoLib.CryptoAES.DecodeAES(sPamiecKonfiguracji[17], Program.KEY_AES);
                     clsUIData.sLoginAdministratoraProgramu = CryptoLib.CryptoAES.DecodeAES(sPamiecKonfiguracji[18], Program.KEY_AES);

@@ -362,15 +362,15 @@ namespace InstallEngine
         ///   [assembly: AssemblyVersion("1.0.*")]
         ///   [assembly: AssemblyFileVersion("1.0.0.0")]
         /// </summary>
-        /// <param name="sNazwaPilkuEXE"></param>
+        /// <param name="sNazwaPlikuEXE"></param>
         /// <param name="sFolder"></param>
         /// <returns></returns>
-        public static string GetAssemblyVersion(string sNazwaPilkuEXE, string sFolder)
+        public static string GetAssemblyVersion(string sNazwaPlikuEXE, string sFolder)
         {
             // ToString(3) keeps only major.minor.build; the revision number is dropped, for
             // example 1.0.7012.18345 becomes 1.0.7012. The file must be a .NET assembly, otherwise
             // GetAssemblyName throws.
-            return AssemblyName.GetAssemblyName(sFolder + "\\" + sNazwaPilkuEXE).Version.ToString(3);
+            return AssemblyName.GetAssemblyName(sFolder + "\\" + sNazwaPlikuEXE).Version.ToString(3);
         }
 
 
@@ -378,12 +378,12 @@ namespace InstallEngine
         /// <summary>
         /// Funkcja zwraca ID EXE użyskanja z NMazwy Pliku i jego  FOLDERU
         /// </summary>
-        /// <param name="sNazwaPilkuEXE"></param>
+        /// <param name="sNazwaPlikuEXE"></param>
         /// <param name="sFolder"></param>
         /// <returns></returns>
-        public static string GetGUIDByName(string sNazwaPilkuEXE, string sFolder)
+        public static string GetGUIDByName(string sNazwaPlikuEXE, string sFolder)
         {
-            string sPelnaSciezka = sFolder + "\\" + sNazwaPilkuEXE;                     // Utworzenie ścieżki do pliku
+            string sPelnaSciezka = sFolder + "\\" + sNazwaPlikuEXE;                     // Utworzenie ścieżki do pliku
             // The GUID is derived only from the upper-cased full path, so the same folder and file
             // name always give the same GUID regardless of letter case. Encoding.Default is the
             // machine's ANSI code page, so a path with non-ASCII characters can give a different

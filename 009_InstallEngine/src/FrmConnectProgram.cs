@@ -121,7 +121,7 @@ public class FrmConnectProgram : Form
 
     private void UstawKontrolki()
     {
-        txtNazwaBazyDanych.Text = clsUIData.sDomyslanaBazaDanychSQL;
+        txtNazwaBazyDanych.Text = clsUIData.sDomyslnaBazaDanychSQL;
         SetHosts();
     }
 

@@ -247,7 +247,7 @@ public class FrmFolder : Form
     private bool CheckOpenProgram()
     {
         string sKomunikat;
-        string sNazwaPlikuEXE = FileDoomCls.GetFileNameWitoutExtension(clsUIData.sNazwaPilkuEXE);
+        string sNazwaPlikuEXE = FileDoomCls.GetFileNameWitoutExtension(clsUIData.sNazwaPlikuEXE);
         if (!FileDoomProgram.IsApliactionRunning(txtPath.Text, sNazwaPlikuEXE))
         {
             return true;

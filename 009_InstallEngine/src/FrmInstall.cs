@@ -24,11 +24,11 @@ public class FrmInstall : Form
     private ProgressBar pbInstalacja;
 
     public FrmInstall(ClsUIData clsUIData, string sJezyk, string sFolder, string sPulpitSkrut, bool bMenuStartSkrut, string sFileUstawieniaKryptoName,
-        string sHostSQL, string sDomyslanaBazaDanychSQL, bool bTworzBazeDanych, string sLoginAdministratoraProgramu, string sHasloAdministratoraProgramu, bool bZainstaklowacBazeSQL, bool bTrialWersiaData)
+        string sHostSQL, string sDomyslnaBazaDanychSQL, bool bTworzBazeDanych, string sLoginAdministratoraProgramu, string sHasloAdministratoraProgramu, bool bZainstalowacBazeSQL, bool bTrialWersiaData)
     {
         // No licence file in this version: its name and the licensee are left null.
         clsInstalacja = new ClsInstalacja(clsUIData, sJezyk, sFolder, sPulpitSkrut, bMenuStartSkrut, sFileUstawieniaKryptoName, null, null, null, null,
-            sHostSQL, sDomyslanaBazaDanychSQL, bTworzBazeDanych, sLoginAdministratoraProgramu, sHasloAdministratoraProgramu, bZainstaklowacBazeSQL, bTrialWersiaData);
+            sHostSQL, sDomyslnaBazaDanychSQL, bTworzBazeDanych, sLoginAdministratoraProgramu, sHasloAdministratoraProgramu, bZainstalowacBazeSQL, bTrialWersiaData);
         InitializeComponent();
         if (clsUIData.sUkryjLogoGarroNix == "1")
         {

@@ -38,16 +38,16 @@ namespace InstallEngine.Data
         private readonly string sNazwiskiLicencja;
         private readonly string sNazwaFirmyLicencja;
         private readonly string sHostSQL;
-        private readonly string sDomyslanaBazaDanychSQL;
+        private readonly string sDomyslnaBazaDanychSQL;
         private readonly bool bTworzBazeDanych;
         private readonly string sLoginAdministratoraProgramu;
         private readonly string sHasloAdministratoraProgramu;
-        private readonly bool bZainstaklowacBazeSQL;
+        private readonly bool bZainstalowacBazeSQL;
         private readonly bool bTrialWersiaData;
         private readonly ClsUIData clsUIData;
 
         public ClsInstalacja(ClsUIData clsUIData, string sJezyk, string sFolder, string sPulpitSkrut, bool bMenuStartSkrut, string sFileUstawieniaKryptoName, string sFileUstawieniaLicensName, string sImieLicencja, string sNazwiskiLicencja, string sNazwaFirmyLicencja,
-            string sHostSQL, string sDomyslanaBazaDanychSQL, bool bTworzBazeDanych, string sLoginAdministratoraProgramu, string sHasloAdministratoraProgramu, bool bZainstaklowacBazeSQL, bool bTrialWersiaData)
+            string sHostSQL, string sDomyslnaBazaDanychSQL, bool bTworzBazeDanych, string sLoginAdministratoraProgramu, string sHasloAdministratoraProgramu, bool bZainstalowacBazeSQL, bool bTrialWersiaData)
         {
             this.clsUIData = clsUIData;
             this.sJezyk = sJezyk;
@@ -60,11 +60,11 @@ namespace InstallEngine.Data
             this.sNazwiskiLicencja = sNazwiskiLicencja;
             this.sNazwaFirmyLicencja = sNazwaFirmyLicencja;
             this.sHostSQL = sHostSQL;
-            this.sDomyslanaBazaDanychSQL = sDomyslanaBazaDanychSQL;
+            this.sDomyslnaBazaDanychSQL = sDomyslnaBazaDanychSQL;
             this.bTworzBazeDanych = bTworzBazeDanych;
             this.sLoginAdministratoraProgramu = sLoginAdministratoraProgramu;
             this.sHasloAdministratoraProgramu = sHasloAdministratoraProgramu;
-            this.bZainstaklowacBazeSQL = bZainstaklowacBazeSQL;
+            this.bZainstalowacBazeSQL = bZainstalowacBazeSQL;
             this.bTrialWersiaData = bTrialWersiaData;
         }
 
@@ -75,7 +75,7 @@ namespace InstallEngine.Data
         public int IloscKrokow()
         {
             int iMaximum;
-            if (clsUIData.sJestBazaDanychSQL == "1" && bZainstaklowacBazeSQL == true)
+            if (clsUIData.sJestBazaDanychSQL == "1" && bZainstalowacBazeSQL == true)
             {
                 // Eight steps with a database, six without.
                 iMaximum = 8;
@@ -103,7 +103,7 @@ namespace InstallEngine.Data
         {
             krok();
 
-            if (clsUIData.sJestBazaDanychSQL == "1" && bZainstaklowacBazeSQL == true)
+            if (clsUIData.sJestBazaDanychSQL == "1" && bZainstalowacBazeSQL == true)
             {
                 if (clsUIData.sBazaDanychRodzajSQL == "MM")
                 {
@@ -195,7 +195,7 @@ namespace InstallEngine.Data
 
             // The archive is checked for the program's exe before the target folder is touched. A
             // bad package then leaves an existing install alone.
-            if (!ArchiveManager.IsFileInZipFolder(clsUIData.sNazwaPilkuEXE, @"Data\" + clsUIData.sNazwaZip, clsUIData.sHasloZip))
+            if (!ArchiveManager.IsFileInZipFolder(clsUIData.sNazwaPlikuEXE, @"Data\" + clsUIData.sNazwaZip, clsUIData.sHasloZip))
             {
                 return false;
             }
@@ -254,11 +254,11 @@ namespace InstallEngine.Data
                 // no desktop shortcut.
                 if (sPulpitSkrut == "A")
                 {
-                    ClsInstall.CreateShortCutInPulpit(true, clsUIData.sNazwaProgramu, sFolder, clsUIData.sNazwaPilkuEXE, "App.ico");
+                    ClsInstall.CreateShortCutInPulpit(true, clsUIData.sNazwaProgramu, sFolder, clsUIData.sNazwaPlikuEXE, "App.ico");
                 }
                 else if (sPulpitSkrut == "U")
                 {
-                    ClsInstall.CreateShortCutInPulpit(false, clsUIData.sNazwaProgramu, sFolder, clsUIData.sNazwaPilkuEXE, "App.ico");                
+                    ClsInstall.CreateShortCutInPulpit(false, clsUIData.sNazwaProgramu, sFolder, clsUIData.sNazwaPlikuEXE, "App.ico");                
                 }
             }
             catch
@@ -289,7 +289,7 @@ namespace InstallEngine.Data
                     {
                         strNameUninstallApp = "Desinstalación " + clsUIData.sNazwaProgramu;
                     }
-                    ClsInstall.CreateShortCutAppInMenuStart(true, clsUIData.sFolderWMenuStart, clsUIData.sNazwaProgramu, sFolder, clsUIData.sNazwaPilkuEXE, "App.ico");
+                    ClsInstall.CreateShortCutAppInMenuStart(true, clsUIData.sFolderWMenuStart, clsUIData.sNazwaProgramu, sFolder, clsUIData.sNazwaPlikuEXE, "App.ico");
                     ClsInstall.CreateShortCutAppInMenuStart(true, clsUIData.sFolderWMenuStart, strNameUninstallApp, sFolder, clsUIData.sNazwaProgramuOdinstalujacego, "Uninstall.ico");
                     if (clsUIData.sUkryjLogoGarroNix != "1")
                     {
@@ -305,11 +305,11 @@ namespace InstallEngine.Data
 
             // GUID and version are read from the unpacked exe, so this must come after the unzip
             // step.
-            string sGUID = ClsInstall.GetGUIDByName(clsUIData.sNazwaPilkuEXE, sFolder);
-            string sWersion = ClsInstall.GetAssemblyVersion(clsUIData.sNazwaPilkuEXE, sFolder);
+            string sGUID = ClsInstall.GetGUIDByName(clsUIData.sNazwaPlikuEXE, sFolder);
+            string sWersion = ClsInstall.GetAssemblyVersion(clsUIData.sNazwaPlikuEXE, sFolder);
 
 
-            bool bInstall = ClsInstall.CreateRegistryApplication(clsUIData.sUkryjLogoGarroNix == "1" ? STR_NO_NAME_FP : STR_NAME_FP, clsUIData.sNazwaProgramu, sFolder, clsUIData.sFolderWAppData, sGUID, sWersion, clsUIData.sNazwaPilkuEXE);
+            bool bInstall = ClsInstall.CreateRegistryApplication(clsUIData.sUkryjLogoGarroNix == "1" ? STR_NO_NAME_FP : STR_NAME_FP, clsUIData.sNazwaProgramu, sFolder, clsUIData.sFolderWAppData, sGUID, sWersion, clsUIData.sNazwaPlikuEXE);
             if (bInstall)
             {
                 try
@@ -563,7 +563,7 @@ namespace InstallEngine.Data
 
             if (bTworzBazeDanychMS)
             {
-                strScript = "IF (EXISTS (SELECT name FROM master.dbo.sysdatabases " + "WHERE name = '" + SqlText(sDomyslanaBazaDanychSQL) + "'))" + " SELECT '1' ELSE SELECT '0'";
+                strScript = "IF (EXISTS (SELECT name FROM master.dbo.sysdatabases " + "WHERE name = '" + SqlText(sDomyslnaBazaDanychSQL) + "'))" + " SELECT '1' ELSE SELECT '0'";
                 if (!dbHSQL.ExecuteStringDataSetText(strScript, ref msg))
                 {
                     return false;
@@ -574,19 +574,19 @@ namespace InstallEngine.Data
                     return false;
                 }
 
-                strScript = "CREATE DATABASE [" + SqlName(sDomyslanaBazaDanychSQL) + "]";
+                strScript = "CREATE DATABASE [" + SqlName(sDomyslnaBazaDanychSQL) + "]";
                 if (!dbHSQL.ExecuteNonQueryText(strScript)) 
                 {
                     return false;
                 }
                 // These are the default logical file names SQL Server gives CREATE DATABASE: the
                 // database name and the name plus "_log".
-                strScript = "ALTER DATABASE [" + SqlName(sDomyslanaBazaDanychSQL) + "] MODIFY FILE ( NAME = N'" + SqlText(sDomyslanaBazaDanychSQL) + "', MAXSIZE = UNLIMITED, FILEGROWTH = 1MB )";
+                strScript = "ALTER DATABASE [" + SqlName(sDomyslnaBazaDanychSQL) + "] MODIFY FILE ( NAME = N'" + SqlText(sDomyslnaBazaDanychSQL) + "', MAXSIZE = UNLIMITED, FILEGROWTH = 1MB )";
                 if (!dbHSQL.ExecuteNonQueryText(strScript)) 
                 {
                     return false;
                 }
-                strScript = "ALTER DATABASE [" + SqlName(sDomyslanaBazaDanychSQL) + "] MODIFY FILE ( NAME = N'" + SqlText(sDomyslanaBazaDanychSQL) + "_log', MAXSIZE = 2048GB, FILEGROWTH = 10%)";
+                strScript = "ALTER DATABASE [" + SqlName(sDomyslnaBazaDanychSQL) + "] MODIFY FILE ( NAME = N'" + SqlText(sDomyslnaBazaDanychSQL) + "_log', MAXSIZE = 2048GB, FILEGROWTH = 10%)";
 
                 if (!dbHSQL.ExecuteNonQueryText(strScript)) 
                 {
@@ -596,7 +596,7 @@ namespace InstallEngine.Data
 
             // Switching to the target database first makes sp_adduser map the login in that
             // database, not in master.
-            strScript = "USE [" + SqlName(sDomyslanaBazaDanychSQL) + "]";
+            strScript = "USE [" + SqlName(sDomyslnaBazaDanychSQL) + "]";
             if (!dbHSQL.ExecuteNonQueryText(strScript)) 
             {
                 return false;
@@ -653,7 +653,7 @@ namespace InstallEngine.Data
 
             if (bTworzBazeDanychMysql)
             {            
-                strScript = "SELECT IF(EXISTS (SELECT SCHEMA_NAME FROM INFORMATION_SCHEMA.SCHEMATA WHERE SCHEMA_NAME = '" + MySqlText(sDomyslanaBazaDanychSQL) + "'), '1','0')";
+                strScript = "SELECT IF(EXISTS (SELECT SCHEMA_NAME FROM INFORMATION_SCHEMA.SCHEMATA WHERE SCHEMA_NAME = '" + MySqlText(sDomyslnaBazaDanychSQL) + "'), '1','0')";
                 if (!dbHSQL.ExecuteStringDataTableText(strScript, ref msg)) 
                 {
                     return false;
@@ -663,7 +663,7 @@ namespace InstallEngine.Data
                     return false;
                 }
 
-                strScript = "CREATE DATABASE `" + MySqlName(sDomyslanaBazaDanychSQL) + "` DEFAULT CHARACTER SET utf8 COLLATE utf8_unicode_ci";
+                strScript = "CREATE DATABASE `" + MySqlName(sDomyslnaBazaDanychSQL) + "` DEFAULT CHARACTER SET utf8 COLLATE utf8_unicode_ci";
                 if (!dbHSQL.ExecuteNonQueryText(strScript)) 
                 {
                     return false;
@@ -672,7 +672,7 @@ namespace InstallEngine.Data
             }
 
             // The setup scripts that follow run against this database as the default schema.
-            strScript = "USE `" + MySqlName(sDomyslanaBazaDanychSQL) + "`";
+            strScript = "USE `" + MySqlName(sDomyslnaBazaDanychSQL) + "`";
             if (!dbHSQL.ExecuteNonQueryText(strScript)) 
             {
                 return false;
@@ -815,7 +815,7 @@ namespace InstallEngine.Data
             try
             {
                 sWartosphy[0] = CryptoAES.EncodeAES(sHostSQL, STR_PASS_BD);
-                sWartosphy[1] = CryptoAES.EncodeAES(sDomyslanaBazaDanychSQL, STR_PASS_BD);
+                sWartosphy[1] = CryptoAES.EncodeAES(sDomyslnaBazaDanychSQL, STR_PASS_BD);
                 sWartosphy[2] = CryptoAES.EncodeAES(clsUIData.sLoginProgramuSQL, STR_PASS_BD);
                 sWartosphy[3] = CryptoAES.EncodeAES(clsUIData.sHasloProgramuSQL, STR_PASS_BD);
             }

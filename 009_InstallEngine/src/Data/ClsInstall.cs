@@ -350,9 +350,9 @@ namespace InstallEngine.Data
         }
 
    
-        public static string GetAssemblyVersion(string sNazwaPilkuEXE, string sFolder)
+        public static string GetAssemblyVersion(string sNazwaPlikuEXE, string sFolder)
         {
-            string? sVersja = FileVersionInfo.GetVersionInfo(sFolder + "\\" + sNazwaPilkuEXE).FileVersion;
+            string? sVersja = FileVersionInfo.GetVersionInfo(sFolder + "\\" + sNazwaPlikuEXE).FileVersion;
 
             return System.Version.TryParse(sVersja, out System.Version? version) ?
                     version.ToString(3) : sVersja ?? "1.0.0";
@@ -366,9 +366,9 @@ namespace InstallEngine.Data
         /// depend on the runtime's default encoding, so a path with non-ASCII characters could give
         /// a different id on another runtime.
         /// </summary>
-        public static string GetGUIDByName(string sNazwaPilkuEXE, string sFolder)
+        public static string GetGUIDByName(string sNazwaPlikuEXE, string sFolder)
         {
-            string sNazwaPlikuPlus = sFolder + "\\" + sNazwaPilkuEXE;
+            string sNazwaPlikuPlus = sFolder + "\\" + sNazwaPlikuEXE;
             MD5 md5 = MD5.Create();
             byte[] data = md5.ComputeHash(Encoding.Default.GetBytes(sNazwaPlikuPlus.ToUpper()));
             return new Guid(data).ToString();

@@ -92,7 +92,7 @@ namespace InstallEngine.Windows
     private void UstawKontrolki()
       {
       // The database name is pre-filled from the installer data; the user can still change it.
-      txtNazwaBazyDanych.Text = clsUIData.sDomyslanaBazaDanychSQL;
+      txtNazwaBazyDanych.Text = clsUIData.sDomyslnaBazaDanychSQL;
 
       SetHosts();
       }

@@ -113,7 +113,7 @@ namespace  InstallEngine.Windows
         /// </summary>
         private void UstawKontrolki()
         {
-            this.txtNazwaBazyDanych.Text = this.clsUIData.sDomyslanaBazaDanychSQL;
+            this.txtNazwaBazyDanych.Text = this.clsUIData.sDomyslnaBazaDanychSQL;
 
             // "MM" takes the SQL Server path and "MY" the MySQL path. With any other value the
             // list stays empty, so Sprawdz always stops at the authentication check.

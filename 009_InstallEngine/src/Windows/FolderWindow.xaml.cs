@@ -263,7 +263,7 @@ namespace InstallEngine.Windows
             bool bPytanie = false;
             // The extension is stripped because the running check matches by name without
             // extension together with the chosen folder path.
-            string sNazwaPlikuEXE = GetFileNameWitoutExtension(clsUIData.sNazwaPilkuEXE);
+            string sNazwaPlikuEXE = GetFileNameWitoutExtension(clsUIData.sNazwaPlikuEXE);
             // The check is made against the path typed or picked now, so a program running from a
             // different folder does not trigger the prompt.
             if (FileDoomProgram.IsApliactionRunning(txtPath.Text, sNazwaPlikuEXE))

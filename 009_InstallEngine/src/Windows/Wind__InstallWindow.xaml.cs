@@ -13,10 +13,10 @@ namespace InstallEngine.Windows
         private readonly ClsInstalacja clsInstalacja;
 
         public InstallWindow(ClsUIData clsUIData, string sJezyk, string sFolder, string sPulpitSkrut, bool bMenuStartSkrut, string sFileUstawieniaKryptoName, string sFileUstawieniaLicensName, string sImieLicencja, string sNazwiskiLicencja, string sNazwaFirmyLicencja,
-            string sHostSQL, string sDomyslanaBazaDanychSQL, bool bTworzBazeDanych, string sLoginAdministratoraProgramu, string sHasloAdministratoraProgramu, bool bZainstaklowacBazeSQL, bool bTrialWersiaData)
+            string sHostSQL, string sDomyslnaBazaDanychSQL, bool bTworzBazeDanych, string sLoginAdministratoraProgramu, string sHasloAdministratoraProgramu, bool bZainstalowacBazeSQL, bool bTrialWersiaData)
         {
             this.clsInstalacja = new ClsInstalacja(clsUIData, sJezyk, sFolder, sPulpitSkrut, bMenuStartSkrut, sFileUstawieniaKryptoName, sFileUstawieniaLicensName, sImieLicencja, sNazwiskiLicencja, sNazwaFirmyLicencja,
-                sHostSQL, sDomyslanaBazaDanychSQL, bTworzBazeDanych, sLoginAdministratoraProgramu, sHasloAdministratoraProgramu, bZainstaklowacBazeSQL, bTrialWersiaData);
+                sHostSQL, sDomyslnaBazaDanychSQL, bTworzBazeDanych, sLoginAdministratoraProgramu, sHasloAdministratoraProgramu, bZainstalowacBazeSQL, bTrialWersiaData);
 
             InitializeComponent();
             if (clsUIData.sUkryjLogoGarroNix == "1")
@@ -48,8 +48,8 @@ namespace InstallEngine.Windows
         }
 
         public InstallWindow(ClsUIData clsUIData, string sJezyk, string sFolder, string sPulpitSkrut, bool bMenuStartSkrut, string sFileUstawieniaKryptoName, 
-        string sHostSQL, string sDomyslanaBazaDanychSQL, bool bTworzBazeDanych, string sLoginAdministratoraProgramu, string sHasloAdministratoraProgramu, bool bZainstaklowacBazeSQL, bool bTrialWersiaData) 
-            : this(clsUIData, sJezyk, sFolder, sPulpitSkrut, bMenuStartSkrut, sFileUstawieniaKryptoName, null, null, null, null, sHostSQL, sDomyslanaBazaDanychSQL, bTworzBazeDanych, sLoginAdministratoraProgramu, sHasloAdministratoraProgramu, bZainstaklowacBazeSQL, bTrialWersiaData)
+        string sHostSQL, string sDomyslnaBazaDanychSQL, bool bTworzBazeDanych, string sLoginAdministratoraProgramu, string sHasloAdministratoraProgramu, bool bZainstalowacBazeSQL, bool bTrialWersiaData) 
+            : this(clsUIData, sJezyk, sFolder, sPulpitSkrut, bMenuStartSkrut, sFileUstawieniaKryptoName, null, null, null, null, sHostSQL, sDomyslnaBazaDanychSQL, bTworzBazeDanych, sLoginAdministratoraProgramu, sHasloAdministratoraProgramu, bZainstalowacBazeSQL, bTrialWersiaData)
         {
             
         }
