@@ -26,7 +26,7 @@ namespace WaitForms
         private DateTime dStart = DateTime.Now;
         private Timer tTimer;
 
-        static private Object lockObject_1 = new Object();
+        static private Object lockObject = new Object();
 
 
         #region Konstruktory
@@ -53,7 +53,7 @@ namespace WaitForms
         {
             // Set before the worker starts, so a StopWait during the worker's pause keeps the
             // dialog from opening.
-            lock (lockObject_1)
+            lock (lockObject)
             {
                 bIsAlive = true;
             }
@@ -91,7 +91,7 @@ namespace WaitForms
         public static void StopWait()
         {
             //Najpierw odblokowujemy
-            lock (lockObject_1)
+            lock (lockObject)
             {
                 bIsAlive = false;
             }
@@ -100,7 +100,7 @@ namespace WaitForms
             System.Threading.Thread.Sleep(INT_THREAD_SHORT_SLEEP);
 
             //Probójemy zniszczyć
-            lock (lockObject_1)
+            lock (lockObject)
             {
                 if (!bIsAlive && frmW != null)
                 {
@@ -110,11 +110,7 @@ namespace WaitForms
                              frmW = null;
                          }
                     );
-                    try
-                    {
-                        bWorker = null;
-                    }
-                    catch { }
+                    bWorker = null;
 
                     frmW = null;
                 }
@@ -132,7 +128,7 @@ namespace WaitForms
         {
             try
             {
-                lock (lockObject_1)
+                lock (lockObject)
                 {
                     // A repeated StartWait while the window exists only replaces the description.
                     if (bIsAlive)
@@ -161,7 +157,7 @@ namespace WaitForms
 
                 //Uruchamiamy
                 FrmWait frm;
-                lock (lockObject_1)
+                lock (lockObject)
                 {
                     frm = bIsAlive ? frmW : null;
                 }

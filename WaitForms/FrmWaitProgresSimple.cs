@@ -26,7 +26,7 @@ namespace WaitForms
         private DateTime dStart = DateTime.Now;
         private Timer tTimer;
 
-        static private Object lockObject_1 = new Object();
+        static private Object lockObject = new Object();
 
 
         #region Konstruktory
@@ -53,7 +53,7 @@ namespace WaitForms
         {
             // bIsAlive is set before the worker starts, so a StopWait that arrives during the
             // worker's pause keeps the dialog from ever opening.
-            lock (lockObject_1)
+            lock (lockObject)
             {
                 bIsAlive = true;
             }
@@ -128,7 +128,7 @@ namespace WaitForms
         public static void StopWait()
         {
             //Najpierw odblokowujemy
-            lock (lockObject_1)
+            lock (lockObject)
             {
                 bIsAlive = false;
             }
@@ -138,7 +138,7 @@ namespace WaitForms
 
             //Probójemy zniszczyć
 
-            lock (lockObject_1)
+            lock (lockObject)
             {
                 if (!bIsAlive && frmW != null)
                 {
@@ -148,11 +148,7 @@ namespace WaitForms
                                                  frmW = null;
                                              }
                         );
-                    try
-                    {
-                        bWorker = null;
-                    }
-                    catch { }
+                    bWorker = null;
 
                     frmW = null;
                 }
@@ -170,7 +166,7 @@ namespace WaitForms
         {
             try
             {
-                lock (lockObject_1)
+                lock (lockObject)
                 {
                     // A second StartWait while the window is open only refreshes the description
                     // and resets the bar to 0.
@@ -198,7 +194,7 @@ namespace WaitForms
 
                 //Uruchamiamy
                 FrmWaitProgresSimple frm;
-                lock (lockObject_1)
+                lock (lockObject)
                 {
                     frm = bIsAlive ? frmW : null;
                 }
@@ -274,11 +270,9 @@ namespace WaitForms
         /// </summary>
         private string GetPersent()
         {
-            // The multiplier is INT_THREAD_NORMAL_SLEEP (100), so changing that constant changes
-            // the percentage. Integer division truncates: 3 of 8 gives 37.
-            int i = pb_Krok.Value * INT_THREAD_NORMAL_SLEEP / (pb_Krok.Maximum <= 0 ? 1 : pb_Krok.Maximum);
-            string aa = i.ToString();
-            return aa;
+            // Integer division truncates: 3 of 8 gives 37.
+            int i = pb_Krok.Value * 100 / (pb_Krok.Maximum <= 0 ? 1 : pb_Krok.Maximum);
+            return i.ToString();
         }
 
 

@@ -14,23 +14,23 @@ namespace WaitForms
         static FrmWaitProgresTime frmW;
         static string sFrmOpis;
 
-        private DateTime dStart = DateTime.Now;
+        private DateTime dEnd = DateTime.Now;
         private const int INT_MILISECUND = 200;
 
         private Timer tTimer;
-        private int iMinuteWati;
+        private int iMinuteWait;
 
         #region Konstruktory
 
-        private FrmWaitProgresTime(string sOpis, int iMinuteWati)
+        private FrmWaitProgresTime(string sOpis, int iMinuteWait)
         {
             InitializeComponent();
             SetDescryption(sOpis);
-            this.iMinuteWati = iMinuteWati;
+            this.iMinuteWait = iMinuteWait;
         }
 
-        private FrmWaitProgresTime(int iMinuteWati)
-            : this(null, iMinuteWati)
+        private FrmWaitProgresTime(int iMinuteWait)
+            : this(null, iMinuteWait)
         {
         }
         #endregion
@@ -40,18 +40,18 @@ namespace WaitForms
         /// <summary>
         /// Uruchomienie dialogu
         /// </summary>
-        public static void StartWait(Form parent, string sOpis, int iMinuteWati)
+        public static void StartWait(Form parent, string sOpis, int iMinuteWait)
         {
             sFrmOpis = sOpis;
             // Released once closed, which also stops its timer.
-            using (frmW = new FrmWaitProgresTime(sFrmOpis, iMinuteWati))
+            using (frmW = new FrmWaitProgresTime(sFrmOpis, iMinuteWait))
                 frmW.ShowDialog(parent);
         }
 
 
-        public static void StartWait(Form parent, int iMinuteWati)
+        public static void StartWait(Form parent, int iMinuteWait)
         {
-            StartWait(parent, null, iMinuteWati);
+            StartWait(parent, null, iMinuteWait);
         }
 
 
@@ -62,11 +62,10 @@ namespace WaitForms
 
         private void FrmWaitProgres_Load(object sender, EventArgs e)
         {
-            // dStart holds the end time of the countdown, not its start.
-            dStart = DateTime.Now.AddMinutes(iMinuteWati);
+            dEnd = DateTime.Now.AddMinutes(iMinuteWait);
             // One bar step per second, so 2 minutes gives Maximum 120. A negative value makes the
             // Maximum setter throw, and 0 closes the window on the first tick.
-            pb_Krok.Maximum = 60 * iMinuteWati;
+            pb_Krok.Maximum = 60 * iMinuteWait;
 
             tTimer = new Timer();
             tTimer.Interval = INT_MILISECUND;
@@ -78,12 +77,12 @@ namespace WaitForms
         private void tTimer_Tick(object sender, EventArgs e)
         {
 
-            if (dStart > DateTime.Now)
+            if (dEnd > DateTime.Now)
             {
-                labTime.Text = (new DateTime(dStart.Ticks - DateTime.Now.Ticks)).ToString("HH:mm:ss");
+                labTime.Text = (new DateTime(dEnd.Ticks - DateTime.Now.Ticks)).ToString("HH:mm:ss");
                 // Seconds already waited. With 45.7 s left of 120, the cast truncates to 45 and
                 // Value is 75. Time left never exceeds Maximum, so Value stays in range.
-                pb_Krok.Value = pb_Krok.Maximum - ((int)(dStart - DateTime.Now).TotalSeconds);
+                pb_Krok.Value = pb_Krok.Maximum - ((int)(dEnd - DateTime.Now).TotalSeconds);
                 Application.DoEvents();
                 return;
             }

@@ -109,14 +109,14 @@ namespace WaitForms
         // the window again.
         if (instance == null)
         {
-          // Etap 008: pasek używany standalone - startuje jak dotychczas,
+          // Pasek używany samodzielnie - startuje jak dotychczas,
           // a EndStage zamyka go całkowicie.
           state.bCreatedByStage = true;
           StartWait(owner, sOpis, iProcesMax, sJezyk);
         }
         else
         {
-          // Paski zagnieżdżone: bieżący stan paska OCZU idzie na stos, etap
+          // Paski zagnieżdżone: bieżący stan paska zewnętrznego idzie na stos, etap
           // dostaje własny opis/maksimum/licznik, do zakończenia etapu.
           state.sOpis    = instance.labOpis.Text;
           state.dMaximum = instance.pbKrok.Maximum;
@@ -155,7 +155,7 @@ namespace WaitForms
 
         if (instance == null) return;
 
-        // Przywróć stan paska "OCZU" - nadal działa dalej.
+        // Przywróć stan paska zewnętrznego - nadal działa dalej.
         instance.labOpis.Text   = state.sOpis;
         instance.pbKrok.Maximum = state.dMaximum;
         instance.dEtaStart      = state.dEtaStart;
@@ -216,7 +216,7 @@ namespace WaitForms
       return iMaximum > 0 ? (int)(pbKrok.Value * 100 / iMaximum) : 0;
     }
 
-    // Etap 030: ETA liczone z liniowej ekstrapolacji postępu (pozostałe
+    // ETA liczone z liniowej ekstrapolacji postępu (pozostałe
     // kroki * średni czas kroku). Ukryte gdy brak danych.
     private string GetEta()
     {
@@ -272,7 +272,7 @@ namespace WaitForms
       dispatcher.Invoke(() => { }, DispatcherPriority.Background);
     }
 
-    // Etap 008: snapshot "OCZU" paska - do przywrócenia po EndStage.
+    // Stan paska zewnętrznego - do przywrócenia po EndStage.
     private sealed class StageState
     {
       public bool   bCreatedByStage;

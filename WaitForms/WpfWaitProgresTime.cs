@@ -19,7 +19,7 @@ namespace WaitForms
     /// Modal call. It returns true when the time runs out and false on Cancel; Escape also triggers
     /// Cancel through IsCancel.
     /// </summary>
-    public static System.Nullable<bool> StartWait(Window owner, string sOpis, int iMinuteWait, string sJezyk = "PL")
+    public static bool? StartWait(Window owner, string sOpis, int iMinuteWait, string sJezyk = "PL")
     {
       var waitWindow = new WpfWaitProgresTime(sOpis, iMinuteWait, sJezyk);
 
@@ -29,7 +29,7 @@ namespace WaitForms
       return waitWindow.ShowDialog();
     }
 
-    public static System.Nullable<bool> StartWait(Window owner, int iMinuteWait, string sJezyk = "PL")
+    public static bool? StartWait(Window owner, int iMinuteWait, string sJezyk = "PL")
     {
       return StartWait(owner, null, iMinuteWait, sJezyk);
     }
