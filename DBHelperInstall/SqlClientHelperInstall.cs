@@ -202,13 +202,13 @@ namespace DBHelperInstall
             connection += "MultipleActiveResultSets=True;";
 
             // Apertura de la conexión de BBDD
-            SqlConnection sqlConnection_O;
+            SqlConnection sqlConnectionNew;
             // On any failure Login returns false and leaves both ref arguments as they were. They
             // are assigned only after Open succeeds.
             try
             {
-                sqlConnection_O = new SqlConnection(connection);
-                sqlConnection_O.Open();
+                sqlConnectionNew = new SqlConnection(connection);
+                sqlConnectionNew.Open();
             }
             catch (SqlException)
             {
@@ -223,7 +223,7 @@ namespace DBHelperInstall
             if (sqlConnection_Proc != null)
                 sqlConnection_Proc.Close();
             sqlConnectionString_Proc = connection;
-            sqlConnection_Proc = sqlConnection_O;
+            sqlConnection_Proc = sqlConnectionNew;
 
             return true;
         }
