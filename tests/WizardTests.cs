@@ -12,7 +12,7 @@ using Microsoft.Win32;
 using Xunit;
 
 /// <summary>
-/// The installer program with the sample setup package (008_InstallDemo/package), driven through its
+/// The installer program with the sample setup package (InstallDemo/package), driven through its
 /// own Program.Main as a user would click it. The install writes where a Windows installer writes:
 /// the user's desktop, the Start menu folder, the registry and the common application data.
 /// </summary>
@@ -25,7 +25,7 @@ public class WizardTests : IDisposable
     public WizardTests()
     {
         // The package is laid out as beside InstallDemo.exe, and the program runs from there.
-        string sPakiet = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../008_InstallDemo/package"));
+        string sPakiet = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../InstallDemo/package"));
         foreach (string sPlik in Directory.GetFiles(sPakiet, "*", SearchOption.AllDirectories))
         {
             string sCel = Path.Combine(sKatalog, "setup", sPlik.Substring(sPakiet.Length + 1));
