@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using System.Security.Principal;
 using InstallEngine;
 using IUDoom;
 
@@ -54,7 +53,7 @@ namespace InstallDemo
 
             // Any other value skips the database steps entirely. The SQL host, database name and
             // admin credentials then reach FrmInstall as null, and both flags stay false.
-            if (clsUIData.sJestBazaDanychSQL == "1") // "1"
+            if (clsUIData.sJestBazaDanychSQL == "1")
             {
                 // Pytanie czy instalowac baze danych SQL ?
                 String sPytanieZapisane = "Czy zainstalować bazę danych SQL?";
