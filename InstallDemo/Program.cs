@@ -129,7 +129,7 @@ namespace InstallDemo
                 // Paths are built by joining FF.SPath and the file name with a single backslash.
                 if (FEND.BAutostart) ClsInstall.AddApplicationToStartup(clsUIData.sNazwaProgramu, FF.SPath + "\\" + clsUIData.sNazwaPlikuEXE);
                 if (FEND.BShowReadMeFile)  ClsInstall.ShowReadMeFile(FF.SPath + "\\" + sNazwaPlikuReadMe);
-                if (FEND.BRanProgram)  ClsInstall.RunProgram(FF.SPath + "\\" + clsUIData.sNazwaPlikuEXE);
+                if (FEND.BRunProgram)  ClsInstall.RunProgram(FF.SPath + "\\" + clsUIData.sNazwaPlikuEXE);
             }
             else ExitProgram(sJezyk , clsUIData);
         } // Main()

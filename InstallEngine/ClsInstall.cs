@@ -233,19 +233,19 @@ namespace InstallEngine
 
 
         public static bool CreateRegistryApplication(string sKluczGlowny, string sProgramName, string sProgramFolder, 
-                                                     string sFolderWAppData, string sGUID, string sVesrion, string sProgramAsemblyName)
+                                                     string sFolderWAppData, string sGUID, string sVersion, string sProgramAsemblyName)
         {
             // Same 32-bit-first, 64-bit-fallback order as CreateUninstaller.
-            bool bDobrze = CreateRegistryApplication(sKluczGlowny, sProgramName, sProgramFolder, sFolderWAppData, sGUID, sVesrion, sProgramAsemblyName, RegistryView.Registry32);
+            bool bDobrze = CreateRegistryApplication(sKluczGlowny, sProgramName, sProgramFolder, sFolderWAppData, sGUID, sVersion, sProgramAsemblyName, RegistryView.Registry32);
             if (!bDobrze) 
-                bDobrze = CreateRegistryApplication(sKluczGlowny, sProgramName, sProgramFolder, sFolderWAppData, sGUID, sVesrion, sProgramAsemblyName, RegistryView.Registry64);
+                bDobrze = CreateRegistryApplication(sKluczGlowny, sProgramName, sProgramFolder, sFolderWAppData, sGUID, sVersion, sProgramAsemblyName, RegistryView.Registry64);
 
             return bDobrze;
         }
 
 
         public static bool CreateRegistryApplication( string sKluczGlowny, string sProgramName, string sProgramFolder, 
-                                                      string sFolderWAppData, string sGUID, string sVesrion,
+                                                      string sFolderWAppData, string sGUID, string sVersion,
                                                       string sProgramAsemblyName, RegistryView registryView)
         {
 
@@ -276,7 +276,7 @@ namespace InstallEngine
                         myapp.SetValue("PATH",      sProgramFolder + "\\" + sProgramAsemblyName,  RegistryValueKind.String);
                         myapp.SetValue("NAME",      sProgramName,                           RegistryValueKind.String);
                         myapp.SetValue("APPDATA",   sFolderWAppData,                        RegistryValueKind.String);  
-                        myapp.SetValue("VERSION",   sVesrion,                               RegistryValueKind.String);
+                        myapp.SetValue("VERSION",   sVersion,                               RegistryValueKind.String);
                         myapp.SetValue("ASSEMBLY",  sProgramAsemblyName,                          RegistryValueKind.String);
                     }
                     finally

@@ -160,21 +160,21 @@ public class FrmConnectProgram : Form
         SqlClientHelperInstall sqlClientHelperInstall = new SqlClientHelperInstall();
         MySqlClientHelperInstall mySqlClientHelperInstall = new MySqlClientHelperInstall();
         string text = null;
-        bool flag = false;
-        // Only "MM" and "MY" attempt a login. Any other value leaves flag false, so it is handled
+        bool bOK = false;
+        // Only "MM" and "MY" attempt a login. Any other value leaves bOK false, so it is handled
         // as a failed connection.
         if (clsUIData.sBazaDanychRodzajSQL == "MM")
         {
             // Credentials always come from clsUIData. The form supplies only the host, port and
             // database name. The port is passed as raw text and may be empty, because Sprawdz does
             // not check it.
-            flag = sqlClientHelperInstall.Login(cmbHost.Text, txtPort.Text, txtNazwaBazyDanych.Text, clsUIData.sLoginProgramuSQL, clsUIData.sHasloProgramuSQL);
+            bOK = sqlClientHelperInstall.Login(cmbHost.Text, txtPort.Text, txtNazwaBazyDanych.Text, clsUIData.sLoginProgramuSQL, clsUIData.sHasloProgramuSQL);
         }
         else if (clsUIData.sBazaDanychRodzajSQL == "MY")
         {
-            flag = mySqlClientHelperInstall.Login(cmbHost.Text, txtPort.Text, txtNazwaBazyDanych.Text, clsUIData.sLoginProgramuSQL, clsUIData.sHasloProgramuSQL);
+            bOK = mySqlClientHelperInstall.Login(cmbHost.Text, txtPort.Text, txtNazwaBazyDanych.Text, clsUIData.sLoginProgramuSQL, clsUIData.sHasloProgramuSQL);
         }
-        if (!flag)
+        if (!bOK)
         {
             // From the Test button there is no option to continue, so only an error is shown.
             if (!bPytanie)
@@ -307,14 +307,14 @@ public class FrmConnectProgram : Form
         if (Sprawdz() && Polacz(bPytanie: true))
         {
             // The caller treats Yes as proceed and No as cancel.
-            base.DialogResult = DialogResult.Yes;
+            DialogResult = DialogResult.Yes;
             Close();
         }
     }
 
     private void btnAnuluj_Click(object sender, EventArgs e)
     {
-        base.DialogResult = DialogResult.No;
+        DialogResult = DialogResult.No;
         Close();
     }
 

@@ -52,7 +52,7 @@ public class FrmError : Form
     private void btnClose_Click(object sender, EventArgs e)
     {
         // The only button always answers Yes, like ErrorWindow's true.
-        base.DialogResult = DialogResult.Yes;
+        DialogResult = DialogResult.Yes;
         Close();
     }
 

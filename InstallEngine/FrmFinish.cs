@@ -79,5 +79,5 @@ public class FrmFinish : FrmError
 
     public bool BAutostart => clsUIData.sDodajProgramDoAutostart == "1" && cbxDodajProgramDoAutostart.Checked;
 
-    public bool BRanProgram => cbxUruchomProgram.Checked;
+    public bool BRunProgram => cbxUruchomProgram.Checked;
 }

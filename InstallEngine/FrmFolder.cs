@@ -145,14 +145,14 @@ public class FrmFolder : Form
         // Sprawdzanie czy istnieje wskazany katalog, potem czy nie jest używany program.
         if (CheckFolder() && CheckOpenProgram())
         {
-            base.DialogResult = DialogResult.Yes;
+            DialogResult = DialogResult.Yes;
             Close();
         }
     }
 
     private void btnAnuluj_Click(object sender, EventArgs e)
     {
-        base.DialogResult = DialogResult.No;
+        DialogResult = DialogResult.No;
         Close();
     }
 

@@ -51,7 +51,7 @@ public class FrmInstall : Form
         pbInstalacja.Value = 0;
         // Ticks call DoEvents so the bar repaints while the install still holds the UI thread.
         bool bInstall = clsInstalacja.Instaluj(() => { pbInstalacja.Value += 1; Application.DoEvents(); });
-        base.DialogResult = bInstall ? DialogResult.Yes : DialogResult.No;
+        DialogResult = bInstall ? DialogResult.Yes : DialogResult.No;
         Close();
     }
 

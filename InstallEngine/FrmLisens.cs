@@ -89,13 +89,13 @@ public class FrmLisens : Form
             FrmMsgBox.ShowDialog(text, sJezyk);
             return;
         }
-        base.DialogResult = DialogResult.Yes;
+        DialogResult = DialogResult.Yes;
         Close();
     }
 
     private void btnAnuluj_Click(object sender, EventArgs e)
     {
-        base.DialogResult = DialogResult.No;
+        DialogResult = DialogResult.No;
         Close();
     }
 

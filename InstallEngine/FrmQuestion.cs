@@ -54,7 +54,7 @@ public class FrmQuestion : FrmError
 
     private void btnNie_Click(object sender, EventArgs e)
     {
-        base.DialogResult = DialogResult.No;
+        DialogResult = DialogResult.No;
         Close();
     }
 }

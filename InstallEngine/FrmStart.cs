@@ -73,13 +73,13 @@ public class FrmStart : Form
             FrmMsgBox.ShowDialog("Select the language of the installation.", "EN");
             return;
         }
-        base.DialogResult = DialogResult.Yes;
+        DialogResult = DialogResult.Yes;
         Close();
     }
 
     private void btnAnuluj_Click(object sender, EventArgs e)
     {
-        base.DialogResult = DialogResult.No;
+        DialogResult = DialogResult.No;
         Close();
     }
 

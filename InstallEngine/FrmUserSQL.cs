@@ -137,14 +137,14 @@ public class FrmUserSQL : Form
     {
         if (Sprawdz())
         {
-            base.DialogResult = DialogResult.Yes;
+            DialogResult = DialogResult.Yes;
             Close();
         }
     }
 
     private void btnAnuluj_Click(object sender, EventArgs e)
     {
-        base.DialogResult = DialogResult.No;
+        DialogResult = DialogResult.No;
         Close();
     }
 

@@ -306,15 +306,15 @@ namespace InstallEngine.Data
             // GUID and version are read from the unpacked exe, so this must come after the unzip
             // step.
             string sGUID = ClsInstall.GetGUIDByName(clsUIData.sNazwaPlikuEXE, sFolder);
-            string sWersion = ClsInstall.GetAssemblyVersion(clsUIData.sNazwaPlikuEXE, sFolder);
+            string sWersja = ClsInstall.GetAssemblyVersion(clsUIData.sNazwaPlikuEXE, sFolder);
 
 
-            bool bInstall = ClsInstall.CreateRegistryApplication(clsUIData.sUkryjLogoGarroNix == "1" ? STR_NO_NAME_FP : STR_NAME_FP, clsUIData.sNazwaProgramu, sFolder, clsUIData.sFolderWAppData, sGUID, sWersion, clsUIData.sNazwaPlikuEXE);
+            bool bInstall = ClsInstall.CreateRegistryApplication(clsUIData.sUkryjLogoGarroNix == "1" ? STR_NO_NAME_FP : STR_NAME_FP, clsUIData.sNazwaProgramu, sFolder, clsUIData.sFolderWAppData, sGUID, sWersja, clsUIData.sNazwaPlikuEXE);
             if (bInstall)
             {
                 try
                 {
-                    bInstall = ClsInstall.CreateUninstaller(clsUIData.sNazwaProgramu, sFolder, clsUIData.sUkryjLogoGarroNix == "1" ? "" : STR_NAME_FP, clsUIData.sNazwaProgramuOdinstalujacego, sFolder + "\\" + "App.ico", sWersion,
+                    bInstall = ClsInstall.CreateUninstaller(clsUIData.sNazwaProgramu, sFolder, clsUIData.sUkryjLogoGarroNix == "1" ? "" : STR_NAME_FP, clsUIData.sNazwaProgramuOdinstalujacego, sFolder + "\\" + "App.ico", sWersja,
                         clsUIData.sUkryjLogoGarroNix == "1" ? "" : STR_WEB_FP, clsUIData.sUkryjLogoGarroNix == "1" ? "" : STR_EMAIL_FP, sGUID);
                 }
                 catch
@@ -703,9 +703,9 @@ namespace InstallEngine.Data
                 string v = null;
                 FileDoomCls.ReadFileText(sFiles[i], ref v);
 
-                v = CryptoAES.DecodeAES(v, KEY_AES_SQL); //resoted text
+                v = CryptoAES.DecodeAES(v, KEY_AES_SQL); //decoded text
 
-                if (!dbHSQL.ExecuteNonQueryText(v)) //exec resoted text
+                if (!dbHSQL.ExecuteNonQueryText(v)) //exec decoded text
                 {
                     return false;
                 }
@@ -728,9 +728,9 @@ namespace InstallEngine.Data
                 string v = null;
                 FileDoomCls.ReadFileText(sFiles[i], ref v);
 
-                v = CryptoAES.DecodeAES(v, KEY_AES_SQL); //resoted text
+                v = CryptoAES.DecodeAES(v, KEY_AES_SQL); //decoded text
 
-                if (!dbHSQL.ExecuteNonQueryText(v)) //exec resoted text
+                if (!dbHSQL.ExecuteNonQueryText(v)) //exec decoded text
                 {
                     return false;
                 }
@@ -810,21 +810,21 @@ namespace InstallEngine.Data
                 return false;
             }
 
-            string[] sWartosphy = new string[4];
+            string[] sWartosci = new string[4];
 
             try
             {
-                sWartosphy[0] = CryptoAES.EncodeAES(sHostSQL, STR_PASS_BD);
-                sWartosphy[1] = CryptoAES.EncodeAES(sDomyslnaBazaDanychSQL, STR_PASS_BD);
-                sWartosphy[2] = CryptoAES.EncodeAES(clsUIData.sLoginProgramuSQL, STR_PASS_BD);
-                sWartosphy[3] = CryptoAES.EncodeAES(clsUIData.sHasloProgramuSQL, STR_PASS_BD);
+                sWartosci[0] = CryptoAES.EncodeAES(sHostSQL, STR_PASS_BD);
+                sWartosci[1] = CryptoAES.EncodeAES(sDomyslnaBazaDanychSQL, STR_PASS_BD);
+                sWartosci[2] = CryptoAES.EncodeAES(clsUIData.sLoginProgramuSQL, STR_PASS_BD);
+                sWartosci[3] = CryptoAES.EncodeAES(clsUIData.sHasloProgramuSQL, STR_PASS_BD);
             }
             catch
             {
                 return false;
             }
 
-            if (FileDoomCls.WriteFile(sFolder + "\\" + STR_FILE_CONECT, sWartosphy) != 1)
+            if (FileDoomCls.WriteFile(sFolder + "\\" + STR_FILE_CONECT, sWartosci) != 1)
             {
                 return false;
             }

@@ -214,17 +214,17 @@ namespace InstallEngine.Data
         /// <summary>  Dodaje informacje o programie w rejestrze gdzie przechowuje się również informacje programy </summary>
         public static bool CreateRegistryApplication(string sKluczGlowny, string sProgramName, 
                                           string sProgramFolder, string sFolderWAppData, string sGUID,
-                                          string sVesrion, string sProgramAsemblyName)
+                                          string sVersion, string sProgramAsemblyName)
         {
             // Same order as the uninstall entry: the 32-bit view first, and the 64-bit view only
             // when the 32-bit one returns false.
             bool b = CreateRegistryApplication(sKluczGlowny, sProgramName,
                                           sProgramFolder, sFolderWAppData, sGUID,
-                                          sVesrion, sProgramAsemblyName, RegistryView.Registry32);
+                                          sVersion, sProgramAsemblyName, RegistryView.Registry32);
 
             if (!b) b = CreateRegistryApplication(sKluczGlowny, sProgramName,
                                                   sProgramFolder, sFolderWAppData, sGUID,
-                                                  sVesrion, sProgramAsemblyName, RegistryView.Registry64);
+                                                  sVersion, sProgramAsemblyName, RegistryView.Registry64);
 
             return b;
         }
@@ -235,7 +235,7 @@ namespace InstallEngine.Data
         /// </summary>
         public static bool CreateRegistryApplication(string sKluczGlowny, string sProgramName,
                                     string sProgramFolder, string sFolderWAppData, string sGUID,
-                                    string sVesrion, string sProgramAsemblyName, RegistryView registryView)
+                                    string sVersion, string sProgramAsemblyName, RegistryView registryView)
         {
             //HKEY_LOCAL_MACHINE/SOFTWARE/katalog_programu
 
@@ -264,7 +264,7 @@ namespace InstallEngine.Data
                         subKey.SetValue("PATH",    sProgramFolder + "\\" + sProgramAsemblyName);
                         subKey.SetValue("NAME",    sProgramName);
                         subKey.SetValue("APPDATA", sFolderWAppData);
-                        subKey.SetValue("VERSION", sVesrion);
+                        subKey.SetValue("VERSION", sVersion);
                         subKey.SetValue("ASSEMBLY", sProgramAsemblyName);
                     }
                     finally

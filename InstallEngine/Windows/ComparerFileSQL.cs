@@ -9,18 +9,18 @@ namespace InstallEngine.Windows
     /// </summary>
     public class ComparerFileSQL : IComparer<string>
     {
-        public int Compare(string sP_1, string sP_2)
+        public int Compare(string sPath1, string sPath2)
         {
-            string[] sWart = sP_1.Split('.');
-            string[] sWaro = sP_2.Split('.');
-            string sTwo = sWart[0];
-            string sPo = sWaro[0];
+            string[] sParts1 = sPath1.Split('.');
+            string[] sParts2 = sPath2.Split('.');
+            string sName1 = sParts1[0];
+            string sName2 = sParts2[0];
             // Key is the text between the last directory separator and the first dot, e.g.
             // "Data\SQL\12.csql" gives 12.
-            int iInt = Convert.ToInt32(sTwo.Substring(sTwo.LastIndexOf(Path.DirectorySeparatorChar) + 1));
-            int iIt = Convert.ToInt32(sPo.Substring(sPo.LastIndexOf(Path.DirectorySeparatorChar) + 1));
+            int iNumber1 = Convert.ToInt32(sName1.Substring(sName1.LastIndexOf(Path.DirectorySeparatorChar) + 1));
+            int iNumber2 = Convert.ToInt32(sName2.Substring(sName2.LastIndexOf(Path.DirectorySeparatorChar) + 1));
 
-            return iInt.CompareTo(iIt);
+            return iNumber1.CompareTo(iNumber2);
         }
     }
 }

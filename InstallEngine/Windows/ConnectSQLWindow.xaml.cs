@@ -331,16 +331,16 @@ namespace  InstallEngine.Windows
 
             // poprawne połączenie, sprawdź bazę danych czy istnieje
             string sWynik = null;
-            bool bOK2 = false;
+            bool bSprawdzono = false;
             if (this.clsUIData.sBazaDanychRodzajSQL == "MM")
             {
                 // Doubling single quotes keeps the name inside the T-SQL string literal. For
                 // example, O'Brien becomes 'O''Brien'.
                 string sNazwa = (this.txtNazwaBazyDanych.Text ?? string.Empty).Replace("'", "''");
                 string strQuery = "IF (EXISTS (SELECT name FROM master.dbo.sysdatabases WHERE name = '" + sNazwa + "')) SELECT '1' ELSE SELECT '0'";
-                // The query returns '1' or '0' as text into sWynik. bOK2 reports only whether the
+                // The query returns '1' or '0' as text into sWynik. bSprawdzono reports only whether the
                 // query ran.
-                bOK2 = sql.ExecuteStringDataSetText(strQuery, ref sWynik);
+                bSprawdzono = sql.ExecuteStringDataSetText(strQuery, ref sWynik);
             }
             else if (this.clsUIData.sBazaDanychRodzajSQL == "MY")
             {
@@ -349,10 +349,10 @@ namespace  InstallEngine.Windows
                 // 'a\\b'''.
                 string sNazwa = (this.txtNazwaBazyDanych.Text ?? string.Empty).Replace("\\", "\\\\").Replace("'", "''");
                 string strQuery = "SELECT IF(EXISTS (SELECT SCHEMA_NAME FROM INFORMATION_SCHEMA.SCHEMATA WHERE SCHEMA_NAME = '" + sNazwa + "'), '1','0')";
-                bOK2 = mysql.ExecuteStringDataTableText(strQuery, ref sWynik);
+                bSprawdzono = mysql.ExecuteStringDataTableText(strQuery, ref sWynik);
             }
 
-            if (!bOK2)
+            if (!bSprawdzono)
             {
                 sText = "Wystąpił błąd podczas sprawdzania czy baza danych istnieje.";
                 if (this.sJezyk == "EN")
@@ -375,19 +375,19 @@ namespace  InstallEngine.Windows
                 return false;
             }
 
-            bool boole = false;
-            // Any result other than "0" or "1", including null, leaves boole false and is reported
+            bool bZgodne = false;
+            // Any result other than "0" or "1", including null, leaves bZgodne false and is reported
             // as a mismatch below.
             if (sWynik == "0")
             {
-                if (!this.cbxNieTworzBazyDanych.IsChecked.GetValueOrDefault()) { boole = true; }
+                if (!this.cbxNieTworzBazyDanych.IsChecked.GetValueOrDefault()) { bZgodne = true; }
             }
             if (sWynik == "1")
             {
-                if (this.cbxNieTworzBazyDanych.IsChecked.GetValueOrDefault()) { boole = true; }
+                if (this.cbxNieTworzBazyDanych.IsChecked.GetValueOrDefault()) { bZgodne = true; }
             }
 
-            if (boole)
+            if (bZgodne)
             {
                 // database dostepna
                 sText = "Połączenie zostało nawiązane. Możesz zainstalować program.";

@@ -115,6 +115,6 @@ namespace InstallEngine.Windows
         /// <summary>
         /// The run option has no flag and is always shown; a null check state reads as false.
         /// </summary>
-        public bool BRanProgram { get { return this.cbxUruchomProgram.IsChecked.GetValueOrDefault(); } }
+        public bool BRunProgram { get { return this.cbxUruchomProgram.IsChecked.GetValueOrDefault(); } }
     }
 }
