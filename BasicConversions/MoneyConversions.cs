@@ -23,12 +23,12 @@ namespace BasicConversions
             sText = sText.Replace(',', ClsCulture.CDecimalsSeparator).Replace('.', ClsCulture.CDecimalsSeparator);
 
             //wzorzec dla mozliwego tekstu
-            string sPtern = @"\-?[0-9]*\" + ClsCulture.CDecimalsSeparator + @"?[0-9]+";
+            string sPattern = @"\-?[0-9]*\" + ClsCulture.CDecimalsSeparator + @"?[0-9]+";
             if (!bMinusEnebled)
-                sPtern = @"[0-9]*\" + ClsCulture.CDecimalsSeparator + @"?[0-9]+";
+                sPattern = @"[0-9]*\" + ClsCulture.CDecimalsSeparator + @"?[0-9]+";
 
             //logika usuwania wszystkich liter odwrócona, na wszelki wypadek usunięcie białych znaków
-            MatchCollection mMatchCollection = System.Text.RegularExpressions.Regex.Matches(System.Text.RegularExpressions.Regex.Replace(sText, @"\s+", ""), sPtern);
+            MatchCollection mMatchCollection = Regex.Matches(Regex.Replace(sText, @"\s+", ""), sPattern);
             if (mMatchCollection == null)
                 return string.Empty;
 
@@ -289,34 +289,34 @@ namespace BasicConversions
             if (sValue.IndexOf(',') > -1)
             {
                 string[] sParts = sValue.Split(',');
-                string sBeforeColon = sParts[0];
-                string sAfterColon = sParts[1];
-                if (sAfterColon.Length > iDecimalPlaces)
+                string sBeforeComma = sParts[0];
+                string sAfterComma = sParts[1];
+                if (sAfterComma.Length > iDecimalPlaces)
                 {
 
-                    string sAfterColonRounded = sAfterColon.Substring(0, iDecimalPlaces);
+                    string sAfterCommaRounded = sAfterComma.Substring(0, iDecimalPlaces);
 
                     // Half-up on the first dropped digit only: with 2 places, 1,2349 keeps "23"
                     // and looks at "4", giving 1,23; 1,235 gives 1,24.
-                    if (int.Parse(sAfterColon.Substring(iDecimalPlaces, 1)) >= 5)
+                    if (int.Parse(sAfterComma.Substring(iDecimalPlaces, 1)) >= 5)
                     {
                         // PadLeft keeps leading zeros, so "09" plus one becomes "10" and "04" plus
                         // one becomes "05" instead of "5".
-                        sAfterColonRounded = Convert.ToString(int.Parse(sAfterColonRounded) + 1).PadLeft(iDecimalPlaces, '0');
+                        sAfterCommaRounded = Convert.ToString(int.Parse(sAfterCommaRounded) + 1).PadLeft(iDecimalPlaces, '0');
                     }
 
                     string sFinalString;
                     // A carry past the last place gives 10^iDecimalPlaces (for example "99" to
                     // "100" with 2 places), which is handled by moving the whole part instead.
-                    if (int.Parse(sAfterColonRounded) < Math.Pow(10, iDecimalPlaces))
+                    if (int.Parse(sAfterCommaRounded) < Math.Pow(10, iDecimalPlaces))
                     {
-                        sFinalString = sBeforeColon + "," + sAfterColonRounded;
+                        sFinalString = sBeforeComma + "," + sAfterCommaRounded;
                     }
                     else
                     {
                         // On carry the whole part moves one step away from zero: 2,996 becomes
                         // 3,00 and -2,996 becomes -3,00.
-                        sFinalString = AddZeros(Convert.ToString(sBeforeColon.StartsWith("-") ? long.Parse(sBeforeColon) - 1 : long.Parse(sBeforeColon) + 1));
+                        sFinalString = AddZeros(Convert.ToString(sBeforeComma.StartsWith("-") ? long.Parse(sBeforeComma) - 1 : long.Parse(sBeforeComma) + 1));
                     }
 
                     return Convert.ToDecimal(sFinalString);
@@ -375,14 +375,14 @@ namespace BasicConversions
 
         public static decimal DRound(decimal dValue)
         {
-            bool bBool = false;
-            return ConvertToDecimal(Round(dValue.ToString(), ClsCulture.IDecimalPlaces, ref bBool));
+            bool bTextChange = false;
+            return ConvertToDecimal(Round(dValue.ToString(), ClsCulture.IDecimalPlaces, ref bTextChange));
         }
 
         public static decimal DRound(string sValue)
         {
-            bool bBool = false;
-            return ConvertToDecimal(Round(sValue, ClsCulture.IDecimalPlaces, ref bBool));
+            bool bTextChange = false;
+            return ConvertToDecimal(Round(sValue, ClsCulture.IDecimalPlaces, ref bTextChange));
         }
 
         public static string AddZeros(string sValue, int iDecimalPlaces, ref bool bTextChange)

@@ -19,10 +19,10 @@ public static class MoneyFormatting
 
         // Grouping separators are dropped only when a decimal separator is also present, so text
         // like "1 234,5" is not split into two matches.
-        if (sText.Contains($"{string.Empty}{ClsCulture.CDecimalsSeparator}")
-            && sText.Contains($"{string.Empty}{ClsCulture.CThousandsSeparator}"))
+        if (sText.Contains(ClsCulture.CDecimalsSeparator.ToString())
+            && sText.Contains(ClsCulture.CThousandsSeparator.ToString()))
         {
-            sText = sText.Replace($"{string.Empty}{ClsCulture.CThousandsSeparator}", "");
+            sText = sText.Replace(ClsCulture.CThousandsSeparator.ToString(), "");
         }
 
         // Both comma and dot become the culture decimal separator, so either key typed by the user
@@ -37,12 +37,12 @@ public static class MoneyFormatting
 
         // Whitespace is removed before matching; only the first match is used and any later digits
         // are ignored.
-        var regex = Regex.Matches(Regex.Replace(sText, @"\s+", ""), sPattern);
+        var matches = Regex.Matches(Regex.Replace(sText, @"\s+", ""), sPattern);
 
-        if (regex == null) return string.Empty;
-        if (regex.Count < 1) return string.Empty;
+        if (matches == null) return string.Empty;
+        if (matches.Count < 1) return string.Empty;
 
-        return AddSeparator(regex[0].Value, iDecimalPlaces);
+        return AddSeparator(matches[0].Value, iDecimalPlaces);
     }
 
     /// <summary>
@@ -52,7 +52,7 @@ public static class MoneyFormatting
     public static string TrimZiros(string sWartosc)
     {
         if (string.IsNullOrEmpty(sWartosc)) return sWartosc;
-        if (!sWartosc.Contains($"{string.Empty}{ClsCulture.CDecimalsSeparator}")) return sWartosc;
+        if (!sWartosc.Contains(ClsCulture.CDecimalsSeparator.ToString())) return sWartosc;
 
         return sWartosc.TrimEnd('0').TrimEnd(ClsCulture.CDecimalsSeparator);
     }
@@ -62,16 +62,16 @@ public static class MoneyFormatting
 	/// </summary>
 	public static string AddSeparator(string sValue, int iDecimalPlaces, ref bool bTextChange)
 	{
-        bool doRound = false;
-		bool doZero = false;
+        bool bRoundedChanged = false;
+		bool bZerosChanged = false;
 		
         sValue = AddZeros(
-			AddThousandsSeparator(MoneyRounding.Round(sValue, iDecimalPlaces, ref doRound), false), 
-				iDecimalPlaces, ref doZero);
+			AddThousandsSeparator(MoneyRounding.Round(sValue, iDecimalPlaces, ref bRoundedChanged), false), 
+				iDecimalPlaces, ref bZerosChanged);
 
 		// bTextChange reports whether rounding or padding altered the text, so a caller can tell
 		// when displayed input was rewritten.
-		bTextChange = doRound | doZero;
+		bTextChange = bRoundedChanged | bZerosChanged;
 		return sValue;
 	}
 
@@ -81,21 +81,21 @@ public static class MoneyFormatting
     /// </summary>
     public static string AddSeparatorMoney(string sValue, int iDecimalPlaces, ref bool bTextChange)
     {
-        bool doRound = false;
-        bool doZero = false;
+        bool bRoundedChanged = false;
+        bool bZerosChanged = false;
 
         sValue = AddZeros(
-            AddThousandsSeparator(MoneyRounding.RoundToMoney(sValue, iDecimalPlaces, ref doRound), false),
-                iDecimalPlaces, ref doZero);
+            AddThousandsSeparator(MoneyRounding.RoundToMoney(sValue, iDecimalPlaces, ref bRoundedChanged), false),
+                iDecimalPlaces, ref bZerosChanged);
 
-        bTextChange = doRound | doZero;
+        bTextChange = bRoundedChanged | bZerosChanged;
         return sValue;
     }
 
     public static string AddSeparator(string sValue, int iDecimalPlaces)
     {
-        bool doRound = false;
-		return AddSeparator(sValue, iDecimalPlaces, ref doRound);
+        bool bRoundedChanged = false;
+		return AddSeparator(sValue, iDecimalPlaces, ref bRoundedChanged);
     }
     
 	public static string AddSeparator(string sValue)
@@ -121,14 +121,14 @@ public static class MoneyFormatting
     public static string AddSeparatorMoney(params string[] sValue)
     {
         bool bRoundedChanged = false;
-        decimal dSume = 0M;
+        decimal dSuma = 0M;
 
         foreach (var value in sValue)
         {
-            dSume += MoneyParsing.ConvertToDecimal(value);
+            dSuma += MoneyParsing.ConvertToDecimal(value);
         }
 
-        return AddSeparatorMoney(dSume.ToString(), ClsCulture.IDecimalPlaces, ref bRoundedChanged);
+        return AddSeparatorMoney(dSuma.ToString(), ClsCulture.IDecimalPlaces, ref bRoundedChanged);
     }
 
     public static string AddSeparatorMoney(decimal dValue)

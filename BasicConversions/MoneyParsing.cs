@@ -14,7 +14,7 @@ public static class MoneyParsing
         // A lone minus, as left while typing a negative number, is treated as zero.
         if (sValue == "-") return "0" + ClsCulture.CDecimalsSeparator + "00";
 
-        return sValue.Replace($"{string.Empty}{ClsCulture.CThousandsSeparator}", "").Replace(" ", "");
+        return sValue.Replace(ClsCulture.CThousandsSeparator.ToString(), "").Replace(" ", "");
     }
 
     public static decimal ConvertToDecimal(string sValue)

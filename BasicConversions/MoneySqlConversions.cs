@@ -12,7 +12,7 @@ public static class MoneySqlConversions
         // A lone minus maps to "0.00" here, while ConvertToSQL maps it to an empty string.
         if (sValue == "-") return "0.00";
 
-        return sValue.Replace(" ", "").Replace($"{string.Empty}{ClsCulture.CThousandsSeparator}", "").Replace(ClsCulture.CDecimalsSeparator, '.');
+        return sValue.Replace(" ", "").Replace(ClsCulture.CThousandsSeparator.ToString(), "").Replace(ClsCulture.CDecimalsSeparator, '.');
     }
 
 	public static string ChangeSQLToDecimal(string sValue)

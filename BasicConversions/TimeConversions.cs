@@ -45,21 +45,21 @@ public static class TimeConversions
 
     public static bool IsZero(string sG)
     {
-        string[] parts1 = sG.Split(':');
-        decimal h1 = MoneyParsing.ConvertToDecimal(parts1[0]);
-        decimal m1 = MoneyParsing.ConvertToDecimal(parts1[1]);
+        string[] parts = sG.Split(':');
+        decimal h = MoneyParsing.ConvertToDecimal(parts[0]);
+        decimal m = MoneyParsing.ConvertToDecimal(parts[1]);
 
-        return (h1 == 0 && m1 == 0);
+        return (h == 0 && m == 0);
     }
 
     public static decimal ConvertToDecimal(string sG)
     {
-        string[] parts1 = sG.Split(':');
-        decimal h1 = MoneyParsing.ConvertToDecimal(parts1[0]);
-        decimal m1 = MoneyParsing.ConvertToDecimal(parts1[1]);
+        string[] parts = sG.Split(':');
+        decimal h = MoneyParsing.ConvertToDecimal(parts[0]);
+        decimal m = MoneyParsing.ConvertToDecimal(parts[1]);
 
         // Minutes become a fraction of an hour: 1:30 gives 1 + 50 / 100 = 1,5.
-        return h1 + (m1 * 100 / 60) / 100;
+        return h + (m * 100 / 60) / 100;
     }
 
     /// <summary>
