@@ -74,44 +74,43 @@ namespace DBMySQLHelperInstall
             // Autentifica la conexión y abre la BBDD
 
             // Internamente compone el "DbConnectionString"
-            MySqlConnectionStringBuilder tSqlConnection = new MySqlConnectionStringBuilder();
+            MySqlConnectionStringBuilder csbConnection = new MySqlConnectionStringBuilder();
             // With no host the port is ignored as well, and the connection goes to localhost on
             // the default port.
             if (!string.IsNullOrEmpty(host))
             {
                 if (!string.IsNullOrEmpty(port))
                 {
-                    tSqlConnection["SERVER"] = host;
-                    tSqlConnection["PORT"] = port;
+                    csbConnection["SERVER"] = host;
+                    csbConnection["PORT"] = port;
                 }
                 else
                 {
-                    tSqlConnection["SERVER"] = host;
+                    csbConnection["SERVER"] = host;
                 }
             }
             else
             {
                 // Si el servidor no se informa, tiramos por defecto al servidor local
-                tSqlConnection["SERVER"] = "localhost";
+                csbConnection["SERVER"] = "localhost";
             }
 
             if (!string.IsNullOrEmpty(dataBase))
-                tSqlConnection["DATABASE"] = dataBase;
+                csbConnection["DATABASE"] = dataBase;
 
             // En caso de no usar un usuario de BBDD específico dejar vacías las variables user y password
             if (!string.IsNullOrEmpty(user))
-                tSqlConnection["UID"] = user;
+                csbConnection["UID"] = user;
 
             if (!string.IsNullOrEmpty(password))
-                tSqlConnection["PASSWORD"] = password;
+                csbConnection["PASSWORD"] = password;
 
             // Every connection string built here asks for the utf8 charset.
-            tSqlConnection["charset"] = "utf8";
+            csbConnection["charset"] = "utf8";
 
-            var DbConnectionString = tSqlConnection.ConnectionString;
+            var sConnectionString = csbConnection.ConnectionString;
 
-            var oDbConnection = new MySqlConnection(DbConnectionString);
-            oDbConnection.ConnectionString = DbConnectionString;
+            var oDbConnection = new MySqlConnection(sConnectionString);
 
             try
             {
@@ -127,7 +126,7 @@ namespace DBMySQLHelperInstall
             // held is closed.
             if (DbConnection_Proc != null)
                 DbConnection_Proc.Close();
-            DbConnectionString_Proc = DbConnectionString;
+            DbConnectionString_Proc = sConnectionString;
             DbConnection_Proc = oDbConnection;
 
             return true;
@@ -232,7 +231,6 @@ namespace DBMySQLHelperInstall
                 EnableOpenConection();
 
                 MySqlCommand dbCommand = dbConnection.CreateCommand();
-                dbCommand.Connection = dbConnection;
                 dbCommand.CommandType = CommandType.Text;
                 if (dbTransaction != null)
                     dbCommand.Transaction = dbTransaction;
@@ -262,7 +260,6 @@ namespace DBMySQLHelperInstall
                 EnableOpenConection();
 
                 MySqlCommand dbCommand = dbConnection.CreateCommand();
-                dbCommand.Connection = dbConnection;
                 dbCommand.CommandType = CommandType.Text;
                 if (dbTransaction != null)
                     dbCommand.Transaction = dbTransaction;
@@ -341,7 +338,7 @@ namespace DBMySQLHelperInstall
             // Comprueba si la conexión responde o la abre
             // Internamente usan el objeto 'dbConnection'
 
-            return dbConnection.Ping() ? true : this.OpenConection();
+            return dbConnection.Ping() || this.OpenConection();
         }
 
         private Boolean OpenConection()
