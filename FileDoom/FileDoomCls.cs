@@ -150,7 +150,7 @@ namespace FileDoom
             return Directory.GetFileSystemEntries(sFolder).Length == 0;
         }
 
-        public static string GetFileNameWitoutExtension(string sPath)
+        public static string GetFileNameWithoutExtension(string sPath)
         {
             return Path.GetFileNameWithoutExtension(sPath);
         }

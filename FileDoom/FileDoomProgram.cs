@@ -9,7 +9,7 @@ namespace FileDoom
     /// </summary>
     public static class FileDoomProgram
     {
-        public static bool IsApliactionRunning(string sFolder, string sExeNameNoExt)
+        public static bool IsApplicationRunning(string sFolder, string sExeNameNoExt)
         {
             foreach (Process process in Process.GetProcessesByName(sExeNameNoExt))
             {
@@ -19,7 +19,7 @@ namespace FileDoom
             return false;
         }
 
-        public static void KillApliaction(string sFolder, string sExeNameNoExt)
+        public static void KillApplication(string sFolder, string sExeNameNoExt)
         {
             foreach (Process process in Process.GetProcessesByName(sExeNameNoExt))
             {

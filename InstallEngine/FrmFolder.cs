@@ -247,8 +247,8 @@ public class FrmFolder : Form
     private bool CheckOpenProgram()
     {
         string sKomunikat;
-        string sNazwaPlikuEXE = FileDoomCls.GetFileNameWitoutExtension(clsUIData.sNazwaPlikuEXE);
-        if (!FileDoomProgram.IsApliactionRunning(txtPath.Text, sNazwaPlikuEXE))
+        string sNazwaPlikuEXE = FileDoomCls.GetFileNameWithoutExtension(clsUIData.sNazwaPlikuEXE);
+        if (!FileDoomProgram.IsApplicationRunning(txtPath.Text, sNazwaPlikuEXE))
         {
             return true;
         }
@@ -274,11 +274,11 @@ public class FrmFolder : Form
             return false;
         }
         // Próba zamknięcia programu.
-        FileDoomProgram.KillApliaction(txtPath.Text, sNazwaPlikuEXE);
+        FileDoomProgram.KillApplication(txtPath.Text, sNazwaPlikuEXE);
         FrmWait.StartWait();
         System.Threading.Thread.Sleep(INT_WAIT_KILL);
         FrmWait.StopWait();
-        if (!FileDoomProgram.IsApliactionRunning(txtPath.Text, sNazwaPlikuEXE))
+        if (!FileDoomProgram.IsApplicationRunning(txtPath.Text, sNazwaPlikuEXE))
         {
             return true;
         }

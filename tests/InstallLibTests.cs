@@ -55,9 +55,9 @@ public class InstallLibTests : IDisposable
     {
         Process sleep = Process.Start("/bin/sleep", "30");
         string sBin = Path.GetDirectoryName(sleep.MainModule.FileName);
-        Assert.True(FileDoomProgram.IsApliactionRunning(sBin, "sleep"));
-        Assert.False(FileDoomProgram.IsApliactionRunning(sFolder, "sleep"));
-        FileDoomProgram.KillApliaction(sBin, "sleep");
+        Assert.True(FileDoomProgram.IsApplicationRunning(sBin, "sleep"));
+        Assert.False(FileDoomProgram.IsApplicationRunning(sFolder, "sleep"));
+        FileDoomProgram.KillApplication(sBin, "sleep");
         Assert.True(sleep.WaitForExit(5000));
     }
 

@@ -263,10 +263,10 @@ namespace InstallEngine.Windows
             bool bPytanie = false;
             // The extension is stripped because the running check matches by name without
             // extension together with the chosen folder path.
-            string sNazwaPlikuEXE = GetFileNameWitoutExtension(clsUIData.sNazwaPlikuEXE);
+            string sNazwaPlikuEXE = GetFileNameWithoutExtension(clsUIData.sNazwaPlikuEXE);
             // The check is made against the path typed or picked now, so a program running from a
             // different folder does not trigger the prompt.
-            if (FileDoomProgram.IsApliactionRunning(txtPath.Text, sNazwaPlikuEXE))
+            if (FileDoomProgram.IsApplicationRunning(txtPath.Text, sNazwaPlikuEXE))
             {
                 sKomunikat = clsUIData.sNazwaProgramu + " is used\n"
                         + "Do you quit?";
@@ -304,7 +304,7 @@ namespace InstallEngine.Windows
                     return false;
                 }
                 // Próba zamknięcia programu.
-                FileDoomProgram.KillApliaction(txtPath.Text, sNazwaPlikuEXE);
+                FileDoomProgram.KillApplication(txtPath.Text, sNazwaPlikuEXE);
                 WpfWait.StartWait(null, sJezyk);
                 // Blocks the UI thread for INT_WAIT_KILL ms so the killed process has time to exit
                 // before the running check is repeated; the wait indicator is started first so the
@@ -312,7 +312,7 @@ namespace InstallEngine.Windows
                 System.Threading.Thread.Sleep(INT_WAIT_KILL);
                 WpfWait.StopWait();
                 // Sprawdza czy program został zamknięty.
-                if (FileDoomProgram.IsApliactionRunning(txtPath.Text, sNazwaPlikuEXE))
+                if (FileDoomProgram.IsApplicationRunning(txtPath.Text, sNazwaPlikuEXE))
                 {
                     sKomunikat = clsUIData.sNazwaProgramu + " has not been closed\n"
                         + "Close the program to continue the installation.";
